@@ -132,7 +132,7 @@ namespace HeightmapEditor
 					if( object_bbdata.Contains( (string)obj["ObjectType"] )	== true )
 					{
 						// Generate a Bounding Box instead...
-						ObjectBoundingBox.object_bbox bbox = (ObjectBoundingBox.object_bbox)object_bbdata[(string)obj["ObjectType"]];
+						object_bbox bbox = (object_bbox)object_bbdata[(string)obj["ObjectType"]];
 
 						// The box corners come from bbox fields scaled by the object scale and by
 						// the same world-to-cell ratio as the position. All four corners share one
@@ -315,7 +315,7 @@ namespace HeightmapEditor
 				else if( object_bbdata.Contains( (string)obj["ObjectType"] )	== true )
 				{
 					// Generate a Bounding Box instead...
-					ObjectBoundingBox.object_bbox bbox = (ObjectBoundingBox.object_bbox)object_bbdata[(string)obj["ObjectType"]];
+					object_bbox bbox = (object_bbox)object_bbdata[(string)obj["ObjectType"]];
 
 					Vector3 point1 = new Vector3(
 						(((bbox.point6 * scale.X)/map.WorldSize) * map.Width) * scale_factor,

@@ -5,11 +5,6 @@ using System.Windows.Forms;
 using System.Resources;
 using System.Threading;
 
-using HeightmapEditor.Commands.File;
-using HeightmapEditor.Commands.Edit;
-using HeightmapEditor.Commands.Objects;
-using HeightmapEditor.Commands.Help;
-using HeightmapEditor.Dialogs;
 
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
@@ -543,10 +538,10 @@ namespace HeightmapEditor {
 			// We update the terrain vertex buffers ourselves in update_display.
 			// Object stuff...
 			object_bbdata = new ObjectBoundingBox("objects.xml", "meshes/");
-			object_models = new ObjectModels(@"meshes", this.scale_factor, this.zdelta_factor, map.WorldSize, map.Width, map.Height);
+			object_models = new ObjectModels(@"meshes", scale_factor, zdelta_factor, map.WorldSize, map.Width, map.Height);
 
 
-			this.SetCamera(0, 0, 128 * this.zdelta_factor);
+			this.SetCamera(0, 0, 128 * zdelta_factor);
 			viewport_horizontal = 45;
 			viewport_vertical = -22.5F;
 
@@ -657,7 +652,7 @@ namespace HeightmapEditor {
             return (float)(Math.Sin(degrees * 0.017453292519943295));
         }
 
-        private Matrix GenerateRotationalMatrix(Vector3 rotation) {
+        private static Matrix GenerateRotationalMatrix(Vector3 rotation) {
             // Convert rotation on three axes to radians
             Quaternion q1 = Quaternion.RotationYawPitchRoll(0, (float)(rotation.Z * 0.017453292519943295), 0);
             Quaternion q2 = Quaternion.RotationYawPitchRoll((float)(rotation.Y * 0.017453292519943295), 0, 0);

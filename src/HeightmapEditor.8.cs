@@ -2,7 +2,7 @@ namespace HeightmapEditor {
 	/// <summary>
 	/// Tool options for the editor brush.
 	/// </summary>
-	public enum EditorTool {
+	public enum TerrainTool {
 		/// <summary>
 		/// Values are explicit, so reordering members leaves each tool's number unchanged.
 		/// </summary>
@@ -11,7 +11,9 @@ namespace HeightmapEditor {
 		Smooth=2,
 		Flatten=3,
 		Roughen=4,
-		Fractal=5
+		Fractal=5,
+		Sharpen=6,
+		Info=7
 	}
 	
 	/// <summary>

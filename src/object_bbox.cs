@@ -169,6 +169,7 @@ namespace HeightmapEditor
 			xmlwriter.WriteEndElement();
 			xmlwriter.WriteEndDocument();
 			xmlwriter.Flush();
+			xmlwriter.Close();
 		}
 
 		public bool Contains(string name)
