@@ -306,12 +306,18 @@ namespace HeightmapEditor
 		{
 			background_color = PickColor(background_color);
 			background_color_button.BackColor = background_color;
+			// Gives the keyboard back to this dialog once the colour dialog is gone, so Enter and
+			// Escape reach OK and Cancel.
+			background_color_button.Focus();
 		}
 
 		private void wireframe_color_button_Click(object sender, System.EventArgs e)
 		{
 			wireframe_color = PickColor(wireframe_color);
 			wireframe_color_button.BackColor = wireframe_color;
+			// Gives the keyboard back to this dialog once the colour dialog is gone, so Enter and
+			// Escape reach OK and Cancel.
+			wireframe_color_button.Focus();
 		}
 
 		private void ok_button_Click(object sender, System.EventArgs e)
