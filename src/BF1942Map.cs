@@ -545,9 +545,9 @@ namespace HeightmapEditor
 		}
 
 		/// <summary>
-		/// Computes new_height(x, y, w) for every map cell within the radius (Euclidean), all from
-		/// the heights before the change, then stores the clamped results. w is 1 for None,
-		/// 1 - d/(radius+1) for Linear and its square for Quadratic.
+		/// Computes new_height(x, y, w) for every map cell inside the radius (Euclidean distance d
+		/// below it), all from the heights before the change, then stores the clamped results. w is
+		/// 1 for None, 1 - d/radius for Linear and its square for Quadratic.
 		/// </summary>
 		private void Brush(int x, int y, int radius, Func<int, int, double, double> new_height)
 		{
@@ -558,13 +558,13 @@ namespace HeightmapEditor
 				for (int cy = y - radius; cy <= y + radius; cy++)
 				{
 					double d = Math.Sqrt((cx - x) * (cx - x) + (cy - y) * (cy - y));
-					if (cx < 0 || cx >= width || cy < 0 || cy >= height || d > radius)
+					if (cx < 0 || cx >= width || cy < 0 || cy >= height || d >= radius)
 					{
 						continue;
 					}
 					double w = 1;
-					if (falloff_factor == FalloffFactor.Linear) w = 1 - d / (radius + 1);
-					else if (falloff_factor == FalloffFactor.Quadratic) w = Math.Pow(1 - d / (radius + 1), 2);
+					if (falloff_factor == FalloffFactor.Linear) w = 1 - d / radius;
+					else if (falloff_factor == FalloffFactor.Quadratic) w = Math.Pow(1 - d / radius, 2);
 					cells.Add(new int[] { cx, cy });
 					results.Add(Clamp(new_height(cx, cy, w)));
 				}

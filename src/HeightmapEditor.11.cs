@@ -261,7 +261,7 @@ namespace HeightmapEditor {
 		/// </summary>
 		private void set_brush_size(int size, MenuItem item) {
 			increment_factor = (ushort)size;
-			radius_factor = size - 1;
+			radius_factor = size;
 			foreach (MenuItem size_item in size_context_menu.MenuItems) {
 				size_item.Checked = size_item == item;
 			}

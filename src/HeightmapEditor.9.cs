@@ -28,7 +28,7 @@ namespace HeightmapEditor {
 			game_type = "Conquest";
 			terrain_fill_mode = FillMode.Solid;
 			increment_factor = 1;
-			radius_factor = 0;
+			radius_factor = 1;
 			selected_object_id = -1;
 			update_options();
 
