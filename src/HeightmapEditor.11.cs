@@ -282,21 +282,13 @@ namespace HeightmapEditor {
 		private void size_context_25_Click(object sender, EventArgs e) { set_brush_size(25, size_context_25); }
 		private void size_context_50_Click(object sender, EventArgs e) { set_brush_size(50, size_context_50); }
 
-		/// <summary>
-		/// Whole-map operations are undoable.
-		/// </summary>
-		private void edit_all_terrain_undoable(TerrainTool tool) {
-			add_undopoint();
-			edit_all_terrain(tool);
-		}
-
-		private void terrain_context_raise_Click(object sender, EventArgs e) { edit_all_terrain_undoable(TerrainTool.Increase); }
-		private void terrain_context_lower_Click(object sender, EventArgs e) { edit_all_terrain_undoable(TerrainTool.Decrease); }
-		private void terrain_context_smooth_Click(object sender, EventArgs e) { edit_all_terrain_undoable(TerrainTool.Smooth); }
-		private void terrain_context_sharpen_Click(object sender, EventArgs e) { edit_all_terrain_undoable(TerrainTool.Sharpen); }
-		private void terrain_context_flatten_Click(object sender, EventArgs e) { edit_all_terrain_undoable(TerrainTool.Flatten); }
-		private void terrain_context_roughen_Click(object sender, EventArgs e) { edit_all_terrain_undoable(TerrainTool.Roughen); }
-		private void terrain_context_fractal_Click(object sender, EventArgs e) { edit_all_terrain_undoable(TerrainTool.Fractal); }
+		private void terrain_context_raise_Click(object sender, EventArgs e) { edit_all_terrain(TerrainTool.Increase); }
+		private void terrain_context_lower_Click(object sender, EventArgs e) { edit_all_terrain(TerrainTool.Decrease); }
+		private void terrain_context_smooth_Click(object sender, EventArgs e) { edit_all_terrain(TerrainTool.Smooth); }
+		private void terrain_context_sharpen_Click(object sender, EventArgs e) { edit_all_terrain(TerrainTool.Sharpen); }
+		private void terrain_context_flatten_Click(object sender, EventArgs e) { edit_all_terrain(TerrainTool.Flatten); }
+		private void terrain_context_roughen_Click(object sender, EventArgs e) { edit_all_terrain(TerrainTool.Roughen); }
+		private void terrain_context_fractal_Click(object sender, EventArgs e) { edit_all_terrain(TerrainTool.Fractal); }
 
 		private void objects_toolbar_ButtonClick(object sender, ToolBarButtonClickEventArgs e) {
 			if (e.Button == objects_toolbar_mode) {

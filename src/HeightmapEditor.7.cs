@@ -450,6 +450,10 @@ namespace HeightmapEditor
 				multiplier = multiplier/4;
 			}
 
+			// Flatten and Fractal push their undo point only when their dialog is confirmed.
+			if (tool != TerrainTool.Flatten && tool != TerrainTool.Fractal) {
+				add_undopoint();
+			}
 			if (tool == TerrainTool.Increase) {
 				// increment_factor*multiplier is cast to ushort, so the product needs to stay
 				// within 0..65535.
@@ -461,7 +465,7 @@ namespace HeightmapEditor
 			} else if (tool == TerrainTool.Sharpen) {
 				map.sharpen_all((ushort)(increment_factor*multiplier), auto_smooth);
 			} else if (tool == TerrainTool.Flatten) {
-				// The average height of all cells is offered as the dialog's default value.
+				// The average height of all cells, in world units, is offered as the dialog's default value.
 				float height_average = 0;
 				int count = 0;
 
@@ -474,7 +478,7 @@ namespace HeightmapEditor
 				// count is Width*Height, which is zero only for an empty map.
 				height_average /= count;
 
-				ManualHeight mh = new ManualHeight(height_average);
+				ManualHeight mh = new ManualHeight((float)(height_average * map.yScale / 256d));
 
 				if (mh.ShowDialog() == DialogResult.OK) {
 					// Converts the entered height to raw map units at yScale/256 per unit, then
@@ -486,6 +490,7 @@ namespace HeightmapEditor
 					} else if (s < 0) {
 						s = 0;
 					}
+					add_undopoint();
 					map.flatten_all((ushort)s);
 				}
 			} else if (tool == TerrainTool.Roughen) {
@@ -493,6 +498,7 @@ namespace HeightmapEditor
 			} else if (tool == TerrainTool.Fractal) {
 				FractalForm ff = new FractalForm(this);
 				if (ff.ShowDialog() == DialogResult.OK) {
+					add_undopoint();
 					map.fractal_all(ff.height_factor, ff.hilliness_factor, auto_smooth);
 				}
 			}

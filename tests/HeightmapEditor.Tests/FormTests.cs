@@ -354,10 +354,17 @@ namespace HeightmapEditor.Tests {
 			Assert.Equal(1128, map[127, 127]);
 			Assert.True(((MenuItem)get(form, "edit_menu_undo")).Enabled);
 
+			// The offered default is the average in world units, so OK levels the map to it.
+			map.yScale = 128;
+			map[0, 0] = 2128;
+			with_dialog(d => ((Button)get(d, "ok_button")).PerformClick(), () => click("terrain_context_flatten_Click"));
+			Assert.Equal(1128, map[0, 0]);
+			Assert.Equal(1128, map[64, 64]);
 			with_dialog(d => ok(d, "height_box", 300), () => click("terrain_context_flatten_Click"));
-			Assert.Equal(300, map[64, 64]);
+			Assert.Equal(600, map[64, 64]);
 			with_dialog(d => ((Button)get(d, "cancel_button")).PerformClick(), () => click("terrain_context_fractal_Click"));
-			Assert.Equal(300, map[64, 64]);
+			Assert.Equal(600, map[64, 64]);
+			Assert.Equal(3, ((ArrayList)get(form, "undo_manager")).Count);
 			with_dialog(d => ok(d, "height_box", 1), () => click("terrain_context_fractal_Click"));
 			Assert.NotEqual(map[0, 0], map[64, 64]);
 		}
