@@ -15,6 +15,7 @@ namespace HeightmapEditor {
 
 		public HeightmapEditor() {
 			InitializeComponent();
+			KeyDown += new KeyEventHandler(form_key_down);
 
 			configuration = new ConfigurationManager("HeightmapEditor.rcm");
 			undo_manager = new ArrayList();
@@ -197,6 +198,16 @@ namespace HeightmapEditor {
 			if (state[Key.PageDown]) {
 				MoveCamera(0, 0, -editing_speed * 8 * zdelta_factor);
 			}
+		}
+
+		/// <summary>
+		/// Mono's DoEvents, which Main's loop runs, skips the menu shortcuts (Ctrl+Z, Ctrl+Y, Ctrl+G,
+		/// F5...): the key is handed on to them here. Where the shortcut was handled first, the key
+		/// never gets here.
+		/// </summary>
+		private void form_key_down(object sender, KeyEventArgs e) {
+			Message message = Message.Create(Handle, 0x100, (IntPtr)e.KeyCode, IntPtr.Zero);
+			e.Handled = ProcessCmdKey(ref message, e.KeyData);
 		}
 
 		private void form_resize(object sender, EventArgs e) {

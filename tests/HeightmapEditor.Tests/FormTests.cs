@@ -257,7 +257,7 @@ namespace HeightmapEditor.Tests {
 			Assert.True(undo.Enabled && !redo.Enabled);
 
 			click("edit_menu_undo_Click");
-			click("edit_menu_undo_Click");
+			call(form, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.Z));
 			Assert.Equal(1000, map[20, 20]);
 			Assert.False(undo.Enabled || ((ToolBarButton)get(form, "toolbar_undo")).Enabled);
 			click("edit_menu_redo_Click");
