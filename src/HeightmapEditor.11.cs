@@ -137,13 +137,20 @@ namespace HeightmapEditor {
 		/// Checks the game type's item and loads that game type's object lists.
 		/// </summary>
 		private void set_game_type(string type) {
+			check_game_type(type);
+			map.GameType = type;
+			selected_object_id = -1;
+			CreateObjectVertexBuffers();
+		}
+
+		/// <summary>
+		/// The game type and its checked item follow the given one; the map's object lists stay.
+		/// </summary>
+		private void check_game_type(string type) {
 			game_type = type;
 			options_menu_objects_gametype_conquest.Checked = type == "Conquest";
 			options_menu_objects_gametype_ctf.Checked = type == "CTF";
 			options_menu_objects_gametype_tdm.Checked = type == "TDM";
-			map.GameType = type;
-			selected_object_id = -1;
-			CreateObjectVertexBuffers();
 		}
 
 		private void options_menu_objects_gametype_conquest_Click(object sender, EventArgs e) {

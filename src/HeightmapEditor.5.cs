@@ -341,8 +341,7 @@ namespace HeightmapEditor {
 				if (torx >= 0 && tory >= 0) {
 					has_tile = true;
 				}
-				// The z shown is the height value wrapped into the range 0 to 255.
-				large_font_manager.DrawText(20, rendering_device.PresentationParameters.BackBufferHeight - 80, Color.FromArgb(alpha, Color.White.R, Color.White.G, Color.White.B), "Selected: " + selector_x.ToString().PadLeft(4, '0') + "x, " + selector_y.ToString().PadLeft(4, '0') + "y, " + (((((map[selector_x, selector_y] / 255.0F) % 1.0F) * 255)).ToString().PadLeft(4, '0') + "z" + (has_tile == false ? "" : " (tx" + torx.ToString().PadLeft(2, '0') + "x" + tory.ToString().PadLeft(2, '0') + ")")));
+				large_font_manager.DrawText(20, rendering_device.PresentationParameters.BackBufferHeight - 80, Color.FromArgb(alpha, Color.White.R, Color.White.G, Color.White.B), "Selected: " + selector_x.ToString().PadLeft(4, '0') + "x, " + selector_y.ToString().PadLeft(4, '0') + "y, " + map[selector_x, selector_y].ToString().PadLeft(4, '0') + "z" + (has_tile == false ? "" : " (tx" + torx.ToString().PadLeft(2, '0') + "x" + tory.ToString().PadLeft(2, '0') + ")"));
 			}
 
             Color OsdColor = Color.White;

@@ -308,6 +308,7 @@ namespace HeightmapEditor {
 				to.Add(map);
 				map = (BF1942Map)from[from.Count - 1];
 				from.RemoveAt(from.Count - 1);
+				check_game_type(map.GameType);
 				update_undo_redo();
 				MoveCamera(0, 0, 0);
 				update_display();

@@ -1,6 +1,7 @@
 namespace HeightmapEditor
 {
 	using System;
+	using System.Globalization;
 	using System.IO;
 	using System.Collections;
 	using Microsoft.DirectX;
@@ -261,9 +262,7 @@ namespace HeightmapEditor
 				if (obj_ht.Contains("absolutePosition"))
 				{
 					Vector3 n_pos = (Vector3)obj_ht["absolutePosition"];
-					// Numbers use the current culture's format, which may not match what the
-					// parser reads.
-					writer.WriteLine("Object.absolutePosition " + n_pos.X + "/" + n_pos.Y + "/" + n_pos.Z);
+					writer.WriteLine(String.Format(CultureInfo.InvariantCulture, "Object.absolutePosition {0}/{1}/{2}", n_pos.X, n_pos.Y, n_pos.Z));
 				}
 				// Control objects never write rotation, and zero rotation is omitted.
 				if (obj_ht.Contains("rotation") && mode != ObjectMode.Control)
@@ -271,7 +270,7 @@ namespace HeightmapEditor
 					Vector3 n_pos = (Vector3)obj_ht["rotation"];
 					if (n_pos.X != 0 || n_pos.Y != 0 || n_pos.Z != 0)
 					{
-						writer.WriteLine("Object.rotation " + n_pos.X + "/" + n_pos.Y + "/" + n_pos.Z);
+						writer.WriteLine(String.Format(CultureInfo.InvariantCulture, "Object.rotation {0}/{1}/{2}", n_pos.X, n_pos.Y, n_pos.Z));
 					}
 				}
 				// Scale is omitted for Control, Spawn and Soldier modes and when it is 1/1/1.
@@ -280,7 +279,7 @@ namespace HeightmapEditor
 					Vector3 n_pos = (Vector3)obj_ht["geometry.scale"];
 					if (n_pos.X != 1 || n_pos.Y != 1 || n_pos.Z != 1)
 					{
-						writer.WriteLine("Object.geometry.scale " + n_pos.X + "/" + n_pos.Y + "/" + n_pos.Z);
+						writer.WriteLine(String.Format(CultureInfo.InvariantCulture, "Object.geometry.scale {0}/{1}/{2}", n_pos.X, n_pos.Y, n_pos.Z));
 					}
 				}
 				if (obj_ht.Contains("setTeam"))

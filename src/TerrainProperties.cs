@@ -230,12 +230,12 @@ namespace HeightmapEditor
 		private void ok_button_Click(object sender, System.EventArgs e)
 		{
 			// ok_button has DialogResult OK; nothing is written to the map before this, so Cancel
-			// leaves it as it was.
-			map.WorldSize      = (int)world_size_box.Value;
-			map.yScale         = (double)y_scale_box.Value;
-			map.WaterLevel     = (float)water_level_box.Value;
-			map.TextureXOffset = (int)texture_x_offset_box.Value;
-			map.TextureYOffset = (int)texture_y_offset_box.Value;
+			// leaves it as it was. A box still showing the map's value leaves that value exact.
+			if (world_size_box.Value != Clamp(map.WorldSize, world_size_box)) map.WorldSize = (int)world_size_box.Value;
+			if (y_scale_box.Value != Clamp(map.yScale, y_scale_box)) map.yScale = (double)y_scale_box.Value;
+			if (water_level_box.Value != Clamp(map.WaterLevel, water_level_box)) map.WaterLevel = (float)water_level_box.Value;
+			if (texture_x_offset_box.Value != Clamp(map.TextureXOffset, texture_x_offset_box)) map.TextureXOffset = (int)texture_x_offset_box.Value;
+			if (texture_y_offset_box.Value != Clamp(map.TextureYOffset, texture_y_offset_box)) map.TextureYOffset = (int)texture_y_offset_box.Value;
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using Microsoft.DirectX;
@@ -106,6 +107,36 @@ namespace HeightmapEditor.Tests
 				Assert.Equal(1, bunker["setTeam"]);
 				Assert.Equal(4, bunker["setOSId"]);
 				Assert.Equal("Plain", read[1]["ObjectType"]);
+			}
+		}
+
+		[Fact]
+		public void SaveObjectFile_ReadsBackUnderADecimalCommaCulture()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				using (TempFolder dir = new TempFolder())
+				{
+					ObjectsFile objects = new ObjectsFile();
+					objects.AddObject(new Hashtable {
+						{ "ObjectType", "Bunker" },
+						{ "absolutePosition", new Vector3(100f, 20.5f, 200f) },
+						{ "rotation", new Vector3(0f, 12.5f, 0f) },
+						{ "geometry.scale", new Vector3(1.5f, 1f, 1f) } });
+					string file = dir.File("objects.con");
+					Assert.True(objects.SaveObjectFile(ObjectMode.Static, file));
+					Assert.Contains("Object.absolutePosition 100/20.5/200", File.ReadAllText(file));
+					Hashtable read = new ObjectsFile(file)[0];
+					Assert.Equal(new Vector3(100f, 20.5f, 200f), read["absolutePosition"]);
+					Assert.Equal(new Vector3(0f, 12.5f, 0f), read["rotation"]);
+					Assert.Equal(new Vector3(1.5f, 1f, 1f), read["geometry.scale"]);
+				}
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
 			}
 		}
 

@@ -467,6 +467,24 @@ namespace HeightmapEditor.Tests {
 		}
 
 		[Fact]
+		public void UndoAfterAGameTypeSwitchFollowsTheRestoredMap() {
+			open_test_map();
+			object_mode();
+			call(form, "object_mode_context_soldier_Click", form, EventArgs.Empty);
+			press("objects_toolbar", "objects_toolbar_remove");
+			left_click(screen_of_object(map.spawn_objects, 0));
+			Assert.Equal(0, map.num_soldier_objects());
+			click("file_menu_save_Click");
+			click("options_menu_objects_gametype_ctf_Click");
+
+			click("edit_menu_undo_Click");
+			Assert.Equal("Conquest", get(form, "game_type"));
+			Assert.True(((MenuItem)get(form, "options_menu_objects_gametype_conquest")).Checked);
+			Assert.False(((MenuItem)get(form, "options_menu_objects_gametype_ctf")).Checked);
+			Assert.Equal(1, map.num_soldier_objects());
+		}
+
+		[Fact]
 		public void ProgramOptionsAreStoredAndUsed() {
 			with_dialog(d => {
 				set(d, "background_color", Color.Navy);
@@ -499,10 +517,18 @@ namespace HeightmapEditor.Tests {
 		[Fact]
 		public void TerrainConDialogWritesTheMapProperties() {
 			string file = open_test_map();
+			// Values that the boxes round or bring into range stay exact when left untouched.
+			map.WorldSize = 32;
+			map.yScale = 0.125;
+			map.TextureXOffset = 150;
 			with_dialog(d => ok(d, "water_level_box", 42.5m), () => click("map_menu_terrain_Click"));
 			Assert.Equal(42.5f, map.WaterLevel);
 			click("file_menu_save_Click");
-			Assert.Contains("waterLevel 42.5", File.ReadAllText(Path.Combine(Path.GetDirectoryName(file), "Terrain.con")));
+			string text = File.ReadAllText(Path.Combine(Path.GetDirectoryName(file), "Terrain.con"));
+			Assert.Contains("waterLevel 42.5", text);
+			Assert.Contains("worldSize 32", text);
+			Assert.Contains("yScale 0.125", text);
+			Assert.Contains("textureXOffset 150", text);
 		}
 
 		[Theory]
