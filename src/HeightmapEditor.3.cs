@@ -140,22 +140,22 @@ namespace HeightmapEditor
 						Vector3 point1 = new Vector3(
 							(((bbox.point6 * scale.X)/map.WorldSize) * map.Width) * scale_factor,
 							(((bbox.point4 * scale.Y)/map.WorldSize) * map.Height) * scale_factor,
-							((bbox.point2 * scale.Z * zdelta_factor)/2)*(zdelta_factor) );
+							(bbox.point2 * scale.Z * zdelta_factor) );
 
 						Vector3 point2 = new Vector3(
 							(((bbox.point3 * scale.X)/map.WorldSize) * map.Width) * scale_factor,
 							(((bbox.point4 * scale.Y)/map.WorldSize) * map.Height) * scale_factor,
-							((bbox.point2 * scale.Z * zdelta_factor)/2)*(zdelta_factor) );
+							(bbox.point2 * scale.Z * zdelta_factor) );
 
 						Vector3 point3 = new Vector3(
 							(((bbox.point6 * scale.X)/map.WorldSize) * map.Width) * scale_factor,
 							(((bbox.point1 * scale.Y)/map.WorldSize) * map.Height) * scale_factor,
-							((bbox.point2 * scale.Z * zdelta_factor)/2)*(zdelta_factor) );
+							(bbox.point2 * scale.Z * zdelta_factor) );
 
 						Vector3 point4 = new Vector3(
 							(((bbox.point3 * scale.X)/map.WorldSize) * map.Width) * scale_factor,
 							(((bbox.point1 * scale.Y)/map.WorldSize) * map.Height) * scale_factor,
-							((bbox.point2 * scale.Z * zdelta_factor)/2)*(zdelta_factor) );
+							(bbox.point2 * scale.Z * zdelta_factor) );
 
 						// Rotation is applied about the object origin, before moving to the map
 						// position.
@@ -320,22 +320,22 @@ namespace HeightmapEditor
 					Vector3 point1 = new Vector3(
 						(((bbox.point6 * scale.X)/map.WorldSize) * map.Width) * scale_factor,
 						(((bbox.point4 * scale.Y)/map.WorldSize) * map.Height) * scale_factor,
-						((bbox.point2 * scale.Z * zdelta_factor)/2)*(zdelta_factor) );
+						(bbox.point2 * scale.Z * zdelta_factor) );
 
 					Vector3 point2 = new Vector3(
 						(((bbox.point3 * scale.X)/map.WorldSize) * map.Width) * scale_factor,
 						(((bbox.point4 * scale.Y)/map.WorldSize) * map.Height) * scale_factor,
-						((bbox.point2 * scale.Z * zdelta_factor)/2)*(zdelta_factor) );
+						(bbox.point2 * scale.Z * zdelta_factor) );
 
 					Vector3 point3 = new Vector3(
 						(((bbox.point6 * scale.X)/map.WorldSize) * map.Width) * scale_factor,
 						(((bbox.point1 * scale.Y)/map.WorldSize) * map.Height) * scale_factor,
-						((bbox.point2 * scale.Z * zdelta_factor)/2)*(zdelta_factor) );
+						(bbox.point2 * scale.Z * zdelta_factor) );
 
 					Vector3 point4 = new Vector3(
 						(((bbox.point3 * scale.X)/map.WorldSize) * map.Width) * scale_factor,
 						(((bbox.point1 * scale.Y)/map.WorldSize) * map.Height) * scale_factor,
-						((bbox.point2 * scale.Z * zdelta_factor)/2)*(zdelta_factor) );
+						(bbox.point2 * scale.Z * zdelta_factor) );
 
 					point1.TransformCoordinate(rot_matrix);
 					point2.TransformCoordinate(rot_matrix);

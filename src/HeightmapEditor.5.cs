@@ -303,7 +303,7 @@ namespace HeightmapEditor {
 
 				rendering_device.RenderState.AlphaBlendEnable = true;
                 rendering_device.RenderState.SourceBlend = Blend.SourceAlpha;
-                rendering_device.RenderState.DestinationBlend = Blend.BothInvSourceAlpha;
+                rendering_device.RenderState.DestinationBlend = Blend.InvSourceAlpha;
 
 				// Render Selector Square
 				rendering_device.SetStreamSource(0, selector_vertex_buffer, 0, VertexInformation.GetFormatSize(CustomVertex.PositionColored.Format));

@@ -91,28 +91,28 @@ namespace HeightmapEditor
                             // scale.
                             Vector3 a = new Vector3((float)((bbox.point6 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point4 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 b = new Vector3((float)((bbox.point3 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point4 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 c = new Vector3((float)((bbox.point6 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point1 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 d = new Vector3((float)((bbox.point3 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point1 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 e = new Vector3((float)((bbox.point6 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point4 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point5 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point5 * scale.Z) * zdelta_factor));
                             Vector3 f = new Vector3((float)((bbox.point3 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point4 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point5 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point5 * scale.Z) * zdelta_factor));
                             Vector3 g = new Vector3((float)((bbox.point6 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point1 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point5 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point5 * scale.Z) * zdelta_factor));
                             Vector3 h = new Vector3((float)((bbox.point3 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point1 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point5 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point5 * scale.Z) * zdelta_factor));
 
                             // Rotation must come before adding center, so the box turns about the
                             // object's own origin and not the map origin.
@@ -182,16 +182,16 @@ namespace HeightmapEditor
                             // tested, so the ray must cross that face to pick the object.
                             Vector3 a = new Vector3((float)((bbox.point6 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point4 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 b = new Vector3((float)((bbox.point3 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point4 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 c = new Vector3((float)((bbox.point6 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point1 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 d = new Vector3((float)((bbox.point3 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point1 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
 
                             a.TransformCoordinate(rot_matrix);
                             b.TransformCoordinate(rot_matrix);
@@ -238,10 +238,10 @@ namespace HeightmapEditor
                 {
                     Vector2 v2 = new Vector2();
                     Vector2 v_obj = new Vector2((float)(position.X / scale_factor), (float)(position.Y / scale_factor));
-                    // x_min of 0 is the "nothing chosen yet" mark, so the first candidate is
+                    // x_min below 0 is the "nothing chosen yet" mark, so the first candidate is
                     // always taken. The test is strict, so on equal distances the earlier
                     // candidate is kept.
-                    float x_min = 0f;
+                    float x_min = -1f;
                     int obj_match = -1;
 
                     foreach (int o in intersect_candidates)
@@ -254,7 +254,7 @@ namespace HeightmapEditor
                             (float)((pos.Z / map.WorldSize) * map.Height) * scale_factor);
                         v2 -= v_obj;
 
-                        if (x_min == 0f || Math.Abs(v2.Length()) < x_min)
+                        if (x_min < 0f || Math.Abs(v2.Length()) < x_min)
                         {
                             x_min = Math.Abs(v2.Length());
                             obj_match = o;
@@ -365,28 +365,28 @@ namespace HeightmapEditor
                         {
                             Vector3 a = new Vector3((float)((bbox.point6 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point4 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 b = new Vector3((float)((bbox.point3 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point4 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 c = new Vector3((float)((bbox.point6 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point1 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 d = new Vector3((float)((bbox.point3 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point1 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 e = new Vector3((float)((bbox.point6 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point4 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point5 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point5 * scale.Z) * zdelta_factor));
                             Vector3 f = new Vector3((float)((bbox.point3 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point4 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point5 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point5 * scale.Z) * zdelta_factor));
                             Vector3 g = new Vector3((float)((bbox.point6 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point1 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point5 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point5 * scale.Z) * zdelta_factor));
                             Vector3 h = new Vector3((float)((bbox.point3 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point1 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point5 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point5 * scale.Z) * zdelta_factor));
 
                             a.TransformCoordinate(rot_matrix);
                             b.TransformCoordinate(rot_matrix);
@@ -446,16 +446,16 @@ namespace HeightmapEditor
                         {
                             Vector3 a = new Vector3((float)((bbox.point6 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point4 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 b = new Vector3((float)((bbox.point3 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point4 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 c = new Vector3((float)((bbox.point6 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point1 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
                             Vector3 d = new Vector3((float)((bbox.point3 * scale.X) / map.WorldSize) * map.Width * scale_factor,
                                 (float)((bbox.point1 * scale.Y) / map.WorldSize) * map.Height * scale_factor,
-                                (float)((bbox.point2 * scale.Z) * zdelta_factor / 2 * zdelta_factor));
+                                (float)((bbox.point2 * scale.Z) * zdelta_factor));
 
                             a.TransformCoordinate(rot_matrix);
                             b.TransformCoordinate(rot_matrix);

@@ -83,28 +83,28 @@ namespace HeightmapEditor
 						if (File.Exists("meshes/"+(string)h["ObjectType"]+".sm")) {
 							Vector3 bp1 = new Vector3((float)(bbox.point6*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point4*scale.Y/map.WorldSize)*map.Height*scale_factor,
-													  (float)(bbox.point2*scale.Z*zdelta_factor/2)*zdelta_factor);
+													  (float)(bbox.point2*scale.Z*zdelta_factor));
 							Vector3 bp2 = new Vector3((float)(bbox.point3*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point4*scale.Y/map.WorldSize)*map.Height*scale_factor,
-													  (float)(bbox.point2*scale.Z*zdelta_factor/2)*zdelta_factor);
+													  (float)(bbox.point2*scale.Z*zdelta_factor));
 							Vector3 bp3 = new Vector3((float)(bbox.point6*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point1*scale.Y/map.WorldSize)*map.Height*scale_factor,
-													  (float)(bbox.point2*scale.Z*zdelta_factor/2)*zdelta_factor);
+													  (float)(bbox.point2*scale.Z*zdelta_factor));
 							Vector3 bp4 = new Vector3((float)(bbox.point3*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point1*scale.Y/map.WorldSize)*map.Height*scale_factor,
-													  (float)(bbox.point2*scale.Z*zdelta_factor/2)*zdelta_factor);
+													  (float)(bbox.point2*scale.Z*zdelta_factor));
 							Vector3 bp5 = new Vector3((float)(bbox.point6*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point4*scale.Y/map.WorldSize)*map.Height*scale_factor,
-													  (float)(bbox.point5*scale.Z*zdelta_factor/2)*zdelta_factor);
+													  (float)(bbox.point5*scale.Z*zdelta_factor));
 							Vector3 bp6 = new Vector3((float)(bbox.point3*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point4*scale.Y/map.WorldSize)*map.Height*scale_factor,
-													  (float)(bbox.point5*scale.Z*zdelta_factor/2)*zdelta_factor);
+													  (float)(bbox.point5*scale.Z*zdelta_factor));
 							Vector3 bp7 = new Vector3((float)(bbox.point6*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point1*scale.Y/map.WorldSize)*map.Height*scale_factor,
-													  (float)(bbox.point5*scale.Z*zdelta_factor/2)*zdelta_factor);
+													  (float)(bbox.point5*scale.Z*zdelta_factor));
 							Vector3 bp8 = new Vector3((float)(bbox.point3*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point1*scale.Y/map.WorldSize)*map.Height*scale_factor,
-													  (float)(bbox.point5*scale.Z*zdelta_factor/2)*zdelta_factor);
+													  (float)(bbox.point5*scale.Z*zdelta_factor));
 
 							bp1.TransformCoordinate(rot);
 							bp2.TransformCoordinate(rot);
@@ -158,16 +158,16 @@ namespace HeightmapEditor
 						} else {
 							Vector3 bp1 = new Vector3((float)(bbox.point6*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point4*scale.Y/map.WorldSize)*map.Height*scale_factor,
-													  (float)(bbox.point2*scale.Z*zdelta_factor/2)*zdelta_factor);
+													  (float)(bbox.point2*scale.Z*zdelta_factor));
 							Vector3 bp2 = new Vector3((float)(bbox.point3*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point4*scale.Y/map.WorldSize)*map.Height*scale_factor,
-													  (float)(bbox.point2*scale.Z*zdelta_factor/2)*zdelta_factor);
+													  (float)(bbox.point2*scale.Z*zdelta_factor));
 							Vector3 bp3 = new Vector3((float)(bbox.point6*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point1*scale.Y/map.WorldSize)*map.Height*scale_factor,
-													  (float)(bbox.point2*scale.Z*zdelta_factor/2)*zdelta_factor);
+													  (float)(bbox.point2*scale.Z*zdelta_factor));
 							Vector3 bp4 = new Vector3((float)(bbox.point3*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point1*scale.Y/map.WorldSize)*map.Height*scale_factor,
-													  (float)(bbox.point2*scale.Z*zdelta_factor/2)*zdelta_factor);
+													  (float)(bbox.point2*scale.Z*zdelta_factor));
 
 							bp1.TransformCoordinate(rot);
 							bp2.TransformCoordinate(rot);
@@ -305,14 +305,14 @@ namespace HeightmapEditor
 					Vector2 tmp = new Vector2();
 					// Camera position in cell units, so it can be compared with cell indices.
 					Vector2 original_obj_position = new Vector2((float)position.X/scale_factor, (float)position.Y/scale_factor);
-					float min_dist = 0;
+					float min_dist = -1;
 					foreach (Point i in list) {
 						tmp.X = i.X;
 						tmp.Y = i.Y;
 						tmp -= original_obj_position;
-						// A min_dist of 0 means no candidate has been chosen yet, so the first hit
-						// is always taken.
-						if ((min_dist == 0) || (Math.Abs(tmp.Length()) < min_dist)) {
+						// A min_dist below 0 means no candidate has been chosen yet, so the first
+						// hit is always taken.
+						if ((min_dist < 0) || (Math.Abs(tmp.Length()) < min_dist)) {
 							min_dist = Math.Abs(tmp.Length());
 							selected.X = i.X;
 							selected.Y = i.Y;
@@ -436,6 +436,12 @@ namespace HeightmapEditor
 			float v = Vector3.Dot(direction, qvec); 
 			// u + v must not exceed det, or the point lies outside the third edge.
 			if ((v < 0.0f) || ((u+v) > det)) {
+				return false;
+			}
+
+			// t, the distance along the ray, must not be negative: a triangle behind the
+			// origin isn't hit.
+			if (Vector3.Dot(edge2, qvec) < 0.0f) {
 				return false;
 			}
 

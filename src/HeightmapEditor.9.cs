@@ -108,6 +108,16 @@ namespace HeightmapEditor {
 			if (rendering_device == null) {
 				return;
 			}
+			// The buffers of the last build are released before they are replaced.
+			for (int i = 0; object_vertex_buffers != null && i < num_detailed; i++) {
+				object_vertex_buffers[i].Dispose();
+				object_index_buffers[i].Dispose();
+			}
+			foreach (VertexBuffer old in new VertexBuffer[] { object_static_vertex_buffer, object_control_vertex_buffer, object_soldier_vertex_buffer, object_spawn_vertex_buffer }) {
+				if (old != null) {
+					old.Dispose();
+				}
+			}
 			int num_static = map.num_static_objects();
 			object_static_vertex_buffer = new VertexBuffer(typeof(CustomVertex.PositionColored), Math.Max(1, num_static * 6), rendering_device, Usage.WriteOnly, CustomVertex.PositionColored.Format, Pool.Default);
 			object_vertex_buffers = new VertexBuffer[num_static];

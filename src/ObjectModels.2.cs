@@ -53,7 +53,7 @@ namespace HeightmapEditor
 			// UpdateStaticObjectsVertexBuffer and pick_closest_object.
 			float[] xs = { point6 / worldsize * width * scale_factor, point3 / worldsize * width * scale_factor };
 			float[] ys = { point4 / worldsize * height * scale_factor, point1 / worldsize * height * scale_factor };
-			float[] zs = { point2 * zdelta_factor / 2 * zdelta_factor, point5 * zdelta_factor / 2 * zdelta_factor };
+			float[] zs = { point2 * zdelta_factor, point5 * zdelta_factor };
 			Vector3[] corners = new Vector3[8];
 			for (int i = 0; i < 8; i++)
 			{

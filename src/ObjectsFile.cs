@@ -91,8 +91,7 @@ namespace HeightmapEditor
 							string[] vectorvalues = value2.Split("/".ToCharArray());
 							if (vectorvalues.Length < 3)
 							{
-								// Skips the linenumber increment, so later line numbers shift back
-								// by one.
+								linenumber++;
 								continue;
 							}
 							Vector3 v3value = new Vector3();
@@ -120,6 +119,7 @@ namespace HeightmapEditor
 							string[] vectorvalues = value2.Split("/".ToCharArray());
 							if (vectorvalues.Length < 3)
 							{
+								linenumber++;
 								continue;
 							}
 							Vector3 v3value = new Vector3();
@@ -143,6 +143,7 @@ namespace HeightmapEditor
 							string[] vectorvalues = value2.Split("/".ToCharArray());
 							if (vectorvalues.Length < 3)
 							{
+								linenumber++;
 								continue;
 							}
 							Vector3 v3value = new Vector3();
@@ -188,9 +189,9 @@ namespace HeightmapEditor
 						}
 						else
 						{
-							// Unknown keys keep their raw text but SaveObjectFile never writes
-							// them.
-							htobject.Add(objparam[0], objparam[1]);
+							// Unknown keys keep their raw text, all of it after the key, and
+							// SaveObjectFile writes them back.
+							htobject.Add(objparam[0], value1.Substring(objparam[0].Length + 1));
 						}
 					}
 				}
@@ -291,6 +292,13 @@ namespace HeightmapEditor
 				{
 					int osid = (int)obj_ht["setOSId"];
 					writer.WriteLine("Object.setOSId " + osid);
+				}
+				foreach (DictionaryEntry entry in obj_ht)
+				{
+					if (entry.Value is string && (string)entry.Key != "ObjectType")
+					{
+						writer.WriteLine("Object." + entry.Key + " " + entry.Value);
+					}
 				}
 				writer.WriteLine("");
 			}

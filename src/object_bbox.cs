@@ -89,21 +89,27 @@ namespace HeightmapEditor
 					bbox.name = fileInfo.Name.Substring(0, fileInfo.Name.LastIndexOf('.'));
 					FileStream meshfile = new FileStream(fileInfo.FullName, FileMode.Open, FileAccess.Read);
 					BinaryReader reader = new BinaryReader(meshfile);
-					ulong mesh_file_version = reader.ReadUInt32();
-					// Skips the four bytes after the version to reach the six box floats.
-					reader.BaseStream.Seek(4, SeekOrigin.Current);
-					// For versions above 10 the box stays all zero but is still stored.
-					if (mesh_file_version <= 10)
+					try
 					{
-						bbox.point1 = (float)reader.ReadSingle();
-						bbox.point2 = (float)reader.ReadSingle();
-						bbox.point3 = (float)reader.ReadSingle();
-						bbox.point4 = (float)reader.ReadSingle();
-						bbox.point5 = (float)reader.ReadSingle();
-						bbox.point6 = (float)reader.ReadSingle();
+						ulong mesh_file_version = reader.ReadUInt32();
+						// Skips the four bytes after the version to reach the six box floats.
+						reader.BaseStream.Seek(4, SeekOrigin.Current);
+						// For versions above 10 the box stays all zero but is still stored.
+						if (mesh_file_version <= 10)
+						{
+							bbox.point1 = (float)reader.ReadSingle();
+							bbox.point2 = (float)reader.ReadSingle();
+							bbox.point3 = (float)reader.ReadSingle();
+							bbox.point4 = (float)reader.ReadSingle();
+							bbox.point5 = (float)reader.ReadSingle();
+							bbox.point6 = (float)reader.ReadSingle();
+						}
 					}
-					reader.Close();
-					meshfile.Close();
+					finally
+					{
+						reader.Close();
+						meshfile.Close();
+					}
 					if (objects.Contains(bbox.name.ToLower()))
 					{
 						objects[bbox.name.ToLower()] = bbox;

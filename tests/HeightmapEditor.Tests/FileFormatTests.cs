@@ -68,7 +68,7 @@ namespace HeightmapEditor.Tests
 				Assert.Equal(new Vector3(0, 0, 0), jeep["absolutePosition"]);
 				Assert.Equal(new Vector3(1, 1, 1), jeep["geometry.scale"]);
 				Assert.Equal("Flag", objects[2]["ObjectType"]);
-				Assert.Equal(11, objects[2]["LineNumber"]);
+				Assert.Equal(12, objects[2]["LineNumber"]);
 				Assert.Null(objects[3]);
 			}
 		}
@@ -89,7 +89,8 @@ namespace HeightmapEditor.Tests
 					{ "rotation", new Vector3(0f, 90f, 0f) },
 					{ "geometry.scale", new Vector3(2f, 1f, 1f) },
 					{ "setTeam", 1 },
-					{ "setOSId", 4 } });
+					{ "setOSId", 4 },
+					{ "setNetworkableInfo", "Bunker Info" } });
 				objects.AddObject(new Hashtable { { "ObjectType", "Plain" } });
 				string file = dir.File("objects.con");
 				Assert.True(objects.SaveObjectFile(mode, file));
@@ -106,6 +107,7 @@ namespace HeightmapEditor.Tests
 				Assert.Equal(scale ? new Vector3(2f, 1f, 1f) : new Vector3(1, 1, 1), bunker["geometry.scale"]);
 				Assert.Equal(1, bunker["setTeam"]);
 				Assert.Equal(4, bunker["setOSId"]);
+				Assert.Equal("Bunker Info", bunker["setNetworkableInfo"]);
 				Assert.Equal("Plain", read[1]["ObjectType"]);
 			}
 		}

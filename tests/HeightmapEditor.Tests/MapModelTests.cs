@@ -483,7 +483,7 @@ namespace HeightmapEditor.Tests
 				Assert.True(models.Contains("box"));
 				Vector3[] vertices = models.GetVertices("box");
 				short[] indices = models.GetIndicies("box");
-				Vector3[] expected = (from x in new[] { 4f, -1.5f } from y in new[] { 4f, -2f } from z in new[] { -0.125f, 0.75f } select new Vector3(x, y, z)).ToArray();
+				Vector3[] expected = (from x in new[] { 4f, -1.5f } from y in new[] { 4f, -2f } from z in new[] { -0.5f, 3f } select new Vector3(x, y, z)).ToArray();
 				Assert.Equal(8, vertices.Length);
 				Assert.All(expected, e => Assert.Contains(e, vertices));
 
