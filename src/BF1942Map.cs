@@ -34,8 +34,8 @@ namespace HeightmapEditor
 
 		public ObjectsFile static_objects = new ObjectsFile();
 		public ObjectsFile control_objects = new ObjectsFile();
+		public ObjectsFile soldier_objects = new ObjectsFile();
 		public ObjectsFile spawn_objects = new ObjectsFile();
-		public ObjectsFile object_objects = new ObjectsFile();
 
 		/// <summary>
 		/// A flat map (all heights 0) with empty object lists and no file yet.
@@ -114,8 +114,8 @@ namespace HeightmapEditor
 				{
 					ObjectsFile[] lists = LoadGameTypeObjects(Folder(filename), game_type);
 					control_objects = lists[0];
-					spawn_objects = lists[1];
-					object_objects = lists[2];
+					soldier_objects = lists[1];
+					spawn_objects = lists[2];
 				}
 			}
 		}
@@ -125,14 +125,14 @@ namespace HeightmapEditor
 		public int num_control_objects() { return control_objects.num_objects(); }
 
 		/// <summary>
-		/// The number of soldier spawns (spawn_objects).
+		/// The number of soldier spawns (soldier_objects).
 		/// </summary>
-		public int num_soldier_objects() { return spawn_objects.num_objects(); }
+		public int num_soldier_objects() { return soldier_objects.num_objects(); }
 
 		/// <summary>
-		/// The number of object spawns (object_objects).
+		/// The number of object spawns (spawn_objects).
 		/// </summary>
-		public int num_spawn_objects() { return object_objects.num_objects(); }
+		public int num_spawn_objects() { return spawn_objects.num_objects(); }
 
 		/// <summary>
 		/// Reads the heightmap, the Terrain.con and the object files beside it. A file whose length
@@ -194,8 +194,8 @@ namespace HeightmapEditor
 			this.terrain_lines = new_lines;
 			this.static_objects = new_static;
 			this.control_objects = lists[0];
-			this.spawn_objects = lists[1];
-			this.object_objects = lists[2];
+			this.soldier_objects = lists[1];
+			this.spawn_objects = lists[2];
 			this.filename = filename;
 		}
 
@@ -317,8 +317,8 @@ namespace HeightmapEditor
 				string game_folder = Path.Combine(folder, game_type);
 				Directory.CreateDirectory(game_folder);
 				control_objects.SaveObjectFile(ObjectMode.Control, Path.Combine(game_folder, "ControlPoints.con"));
-				spawn_objects.SaveObjectFile(ObjectMode.Soldier, Path.Combine(game_folder, "SoldierSpawns.con"));
-				object_objects.SaveObjectFile(ObjectMode.Spawn, Path.Combine(game_folder, "ObjectSpawns.con"));
+				soldier_objects.SaveObjectFile(ObjectMode.Soldier, Path.Combine(game_folder, "SoldierSpawns.con"));
+				spawn_objects.SaveObjectFile(ObjectMode.Spawn, Path.Combine(game_folder, "ObjectSpawns.con"));
 			}
 			this.filename = filename;
 		}
@@ -514,8 +514,8 @@ namespace HeightmapEditor
 			copy.heights = (ushort[,])heights.Clone();
 			copy.static_objects = (ObjectsFile)static_objects.Clone();
 			copy.control_objects = (ObjectsFile)control_objects.Clone();
+			copy.soldier_objects = (ObjectsFile)soldier_objects.Clone();
 			copy.spawn_objects = (ObjectsFile)spawn_objects.Clone();
-			copy.object_objects = (ObjectsFile)object_objects.Clone();
 			copy.terrain_lines = terrain_lines == null ? null : new List<string>(terrain_lines);
 			copy.random = new Random();
 			return copy;

@@ -440,16 +440,14 @@ namespace HeightmapEditor
 		/// </summary>
 		void UpdateSoldierObjectsVertexBuffer()
 		{
-			// The soldier buffer must have room for six vertices per spawn object.
+			// The soldier buffer must have room for six vertices per soldier spawn.
 			this.num_soldier_triangles = 0;
 			CustomVertex.PositionColored[] vertex_data = (CustomVertex.PositionColored[])object_soldier_vertex_buffer.Lock(0, 0);
 			int vertex_data_index = 0;
 			int soldier_objects_num_objects = map.num_soldier_objects();
-			// The count comes from num_soldier_objects while the items come from spawn_objects, so
-			// the two must describe the same list.
 			for( int i=0; i<soldier_objects_num_objects; i++ )
 			{
-				Hashtable obj = map.spawn_objects[i];
+				Hashtable obj = map.soldier_objects[i];
 
 				Vector3 position = (Vector3)obj["absolutePosition"];
 

@@ -330,9 +330,9 @@ namespace HeightmapEditor {
 		/// </summary>
 		private ObjectsFile current_objects() {
 			if (current_object_mode == ObjectMode.Spawn) {
-				return map.object_objects;
-			} else if (current_object_mode == ObjectMode.Soldier) {
 				return map.spawn_objects;
+			} else if (current_object_mode == ObjectMode.Soldier) {
+				return map.soldier_objects;
 			} else if (current_object_mode == ObjectMode.Control) {
 				return map.control_objects;
 			}

@@ -20,7 +20,7 @@ namespace HeightmapEditor {
 			int num_spawn_objects = map.num_spawn_objects();
 
 			for (int idx=0; idx < num_spawn_objects; idx++) {
-				Hashtable obj = (Hashtable)map.object_objects[idx];
+				Hashtable obj = (Hashtable)map.spawn_objects[idx];
 				Vector3 pos = (Vector3)obj["absolutePosition"];
 				// World X is mirrored and scaled to heightmap cells, world Z becomes grid Y, and
 				// world Y (height) becomes render Z.

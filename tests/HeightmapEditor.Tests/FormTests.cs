@@ -455,14 +455,14 @@ namespace HeightmapEditor.Tests {
 			call(form, "object_mode_context_soldier_Click", form, EventArgs.Empty);
 			Assert.True(((MenuItem)get(form, "object_mode_context_soldier")).Checked);
 			Assert.False(((MenuItem)get(form, "object_mode_context_static")).Checked);
-			left_click(screen_of_object(map.spawn_objects, 0));
+			left_click(screen_of_object(map.soldier_objects, 0));
 			Assert.StartsWith("conquest_spawn", (string)get(form, "osd_object_info"));
 
 			click("options_menu_objects_gametype_ctf_Click");
 			Assert.True(((MenuItem)get(form, "options_menu_objects_gametype_ctf")).Checked);
 			Assert.False(((MenuItem)get(form, "options_menu_objects_gametype_conquest")).Checked);
 			Assert.Equal(2, map.num_soldier_objects());
-			left_click(screen_of_object(map.spawn_objects, 0));
+			left_click(screen_of_object(map.soldier_objects, 0));
 			Assert.StartsWith("ctf_spawn", (string)get(form, "osd_object_info"));
 		}
 
@@ -472,7 +472,7 @@ namespace HeightmapEditor.Tests {
 			object_mode();
 			call(form, "object_mode_context_soldier_Click", form, EventArgs.Empty);
 			press("objects_toolbar", "objects_toolbar_remove");
-			left_click(screen_of_object(map.spawn_objects, 0));
+			left_click(screen_of_object(map.soldier_objects, 0));
 			Assert.Equal(0, map.num_soldier_objects());
 			click("file_menu_save_Click");
 			click("options_menu_objects_gametype_ctf_Click");

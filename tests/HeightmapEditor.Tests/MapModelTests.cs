@@ -95,8 +95,8 @@ namespace HeightmapEditor.Tests
 				Vector3 zero = new Vector3(0, 0, 0), one = new Vector3(1, 1, 1);
 				map.static_objects.AddObject(Obj("Hut", new Vector3(10, 20, 30), new Vector3(90, 0, 0), new Vector3(2, 1, 1), 0));
 				map.control_objects.AddObject(Obj("Flag", new Vector3(1, 2, 3), new Vector3(0, 30, 0), one, 2));
-				map.spawn_objects.AddObject(Obj("Soldier", new Vector3(4, 5, 6), new Vector3(0, 45, 0), new Vector3(3, 3, 3), 1));
-				map.object_objects.AddObject(Obj("Jeep", new Vector3(7, 8, 9), new Vector3(0, 0, 30), one, 2));
+				map.soldier_objects.AddObject(Obj("Soldier", new Vector3(4, 5, 6), new Vector3(0, 45, 0), new Vector3(3, 3, 3), 1));
+				map.spawn_objects.AddObject(Obj("Jeep", new Vector3(7, 8, 9), new Vector3(0, 0, 30), one, 2));
 
 				string second = dir.File("second");
 				Directory.CreateDirectory(second);
@@ -122,8 +122,8 @@ namespace HeightmapEditor.Tests
 				Assert.Equal(7, loaded.TextureYOffset);
 				AssertObject(loaded.static_objects, "Hut", new Vector3(10, 20, 30), new Vector3(90, 0, 0), new Vector3(2, 1, 1), 0);
 				AssertObject(loaded.control_objects, "Flag", new Vector3(1, 2, 3), zero, one, 2);
-				AssertObject(loaded.spawn_objects, "Soldier", new Vector3(4, 5, 6), new Vector3(0, 45, 0), one, 1);
-				AssertObject(loaded.object_objects, "Jeep", new Vector3(7, 8, 9), new Vector3(0, 0, 30), one, 2);
+				AssertObject(loaded.soldier_objects, "Soldier", new Vector3(4, 5, 6), new Vector3(0, 45, 0), one, 1);
+				AssertObject(loaded.spawn_objects, "Jeep", new Vector3(7, 8, 9), new Vector3(0, 0, 30), one, 2);
 			}
 		}
 
@@ -380,8 +380,8 @@ namespace HeightmapEditor.Tests
 				BF1942Map map = new BF1942Map(64, 64, "Conquest");
 				map.static_objects.AddObject(Obj("Hut", zero, zero, one, 0));
 				map.control_objects.AddObject(Obj("Flag", zero, zero, one, 1));
-				map.spawn_objects.AddObject(Obj("Soldier", zero, zero, one, 1));
-				map.object_objects.AddObject(Obj("Jeep", zero, zero, one, 1));
+				map.soldier_objects.AddObject(Obj("Soldier", zero, zero, one, 1));
+				map.spawn_objects.AddObject(Obj("Jeep", zero, zero, one, 1));
 				map.SaveBF1942Heightmap(dir.File("map.raw"));
 				Directory.CreateDirectory(dir.File("CTF"));
 				File.WriteAllText(dir.File("CTF/ControlPoints.con"), "Object.create CtfFlag\n");
@@ -400,8 +400,8 @@ namespace HeightmapEditor.Tests
 
 				map.GameType = "Conquest";
 				Assert.Equal("Flag", map.control_objects[0]["ObjectType"]);
-				Assert.Equal("Soldier", map.spawn_objects[0]["ObjectType"]);
-				Assert.Equal("Jeep", map.object_objects[0]["ObjectType"]);
+				Assert.Equal("Soldier", map.soldier_objects[0]["ObjectType"]);
+				Assert.Equal("Jeep", map.spawn_objects[0]["ObjectType"]);
 			}
 		}
 
@@ -412,8 +412,8 @@ namespace HeightmapEditor.Tests
 			BF1942Map map = PatternMap();
 			map.static_objects.AddObject(Obj("Hut", zero, zero, one, 0));
 			map.control_objects.AddObject(Obj("Flag", zero, zero, one, 1));
-			map.spawn_objects.AddObject(Obj("Soldier", zero, zero, one, 1));
-			map.object_objects.AddObject(Obj("Jeep", zero, zero, one, 1));
+			map.soldier_objects.AddObject(Obj("Soldier", zero, zero, one, 1));
+			map.spawn_objects.AddObject(Obj("Jeep", zero, zero, one, 1));
 			ushort[,] before = Heights(map);
 
 			BF1942Map copy = (BF1942Map)map.Clone();
@@ -422,8 +422,8 @@ namespace HeightmapEditor.Tests
 			copy.increase_all(10);
 			copy.static_objects.SetObjectPosition(0, 1, 2, 3);
 			copy.control_objects.RemoveObject(0);
-			copy.spawn_objects.AddObject(Obj("Medic", zero, zero, one, 1));
-			copy.object_objects.ChangeObjectRotation(0, 10, 0, 0);
+			copy.soldier_objects.AddObject(Obj("Medic", zero, zero, one, 1));
+			copy.spawn_objects.ChangeObjectRotation(0, 10, 0, 0);
 			map[6, 6] = 1;
 
 			before[6, 6] = 1;
@@ -432,7 +432,7 @@ namespace HeightmapEditor.Tests
 			Assert.Equal(zero, map.static_objects[0]["absolutePosition"]);
 			Assert.Equal(1, map.num_control_objects());
 			Assert.Equal(1, map.num_soldier_objects());
-			Assert.Equal(zero, map.object_objects[0]["rotation"]);
+			Assert.Equal(zero, map.spawn_objects[0]["rotation"]);
 		}
 
 		[Fact]
