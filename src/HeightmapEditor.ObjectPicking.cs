@@ -236,8 +236,8 @@ namespace HeightmapEditor
                 // divided by scale_factor. Height is ignored.
                 if (intersect_candidates.Count > 0)
                 {
-                    Vector2 v2 = new Vector2();
-                    Vector2 v_obj = new Vector2((float)(position.X / scale_factor), (float)(position.Y / scale_factor));
+                    Vector2 offset = new Vector2();
+                    Vector2 camera_position = new Vector2((float)(position.X / scale_factor), (float)(position.Y / scale_factor));
                     // x_min below 0 is the "nothing chosen yet" mark, so the first candidate is
                     // always taken. The test is strict, so on equal distances the earlier
                     // candidate is kept.
@@ -246,17 +246,17 @@ namespace HeightmapEditor
 
                     foreach (int o in intersect_candidates)
                     {
-                        Hashtable hashtbl = objects[o];
-                        Vector3 pos = (Vector3)hashtbl["absolutePosition"];
+                        Hashtable candidate = objects[o];
+                        Vector3 pos = (Vector3)candidate["absolutePosition"];
                         // Same mirrored X and swapped Z mapping as center above, so the distance
                         // is measured in the same space as the ray test.
-                        v2 = new Vector2((float)(((map.WorldSize - pos.X) / map.WorldSize) * map.Width) * scale_factor,
+                        offset = new Vector2((float)(((map.WorldSize - pos.X) / map.WorldSize) * map.Width) * scale_factor,
                             (float)((pos.Z / map.WorldSize) * map.Height) * scale_factor);
-                        v2 -= v_obj;
+                        offset -= camera_position;
 
-                        if (x_min < 0f || Math.Abs(v2.Length()) < x_min)
+                        if (x_min < 0f || Math.Abs(offset.Length()) < x_min)
                         {
-                            x_min = Math.Abs(v2.Length());
+                            x_min = Math.Abs(offset.Length());
                             obj_match = o;
                         }
                     }

@@ -57,30 +57,30 @@ namespace HeightmapEditor
 
 				int object_count = objects.num_objects();
 				for (int i = 0; i < object_count; i++) {
-					Hashtable h = objects[i];
-					Vector3 absolute_pos = (Vector3)h["absolutePosition"];
-					Vector3 rotation = (Vector3)h["rotation"];
-					Vector3 scale = (Vector3)h["geometry.scale"];
+					Hashtable obj = objects[i];
+					Vector3 absolute_pos = (Vector3)obj["absolutePosition"];
+					Vector3 rotation = (Vector3)obj["rotation"];
+					Vector3 scale = (Vector3)obj["geometry.scale"];
 
 					// Converts game-world coordinates to render coordinates. X is mirrored as
 					// WorldSize - x, world Z becomes render Y, and world Y (height) is scaled by
 					// zdelta_factor. Example: WorldSize 2048, Width 256, x = 512 gives
 					// (1536/2048)*256 = 192 cells, times 8 = 1536.
-					Vector3 tmp_pos = new Vector3((float)(((float)((map.WorldSize - absolute_pos.X)/map.WorldSize))*map.Width)*scale_factor, (float)((absolute_pos.Z/map.WorldSize)*map.Height)*scale_factor, ((float)absolute_pos.Y)*zdelta_factor);
+					Vector3 center = new Vector3((float)(((float)((map.WorldSize - absolute_pos.X)/map.WorldSize))*map.Width)*scale_factor, (float)((absolute_pos.Z/map.WorldSize)*map.Height)*scale_factor, ((float)absolute_pos.Y)*zdelta_factor);
 					Vector3 p1, p2, p3, p4, p5, p6;
 
-					// The box corners are rotated around the object origin before tmp_pos is
+					// The box corners are rotated around the object origin before center is
 					// added, so the rotation must come first.
 					Matrix rot = GenerateRotationalMatrix(rotation);
 
 					// Objects without bounding-box data, or any object when use_bbox is false,
 					// fall through to the small fixed square below.
-					if (use_bbox && object_bbdata.Contains((string)h["ObjectType"])) {
-						object_bbox bbox = object_bbdata[((string)h["ObjectType"])];
+					if (use_bbox && object_bbdata.Contains((string)obj["ObjectType"])) {
+						object_bbox bbox = object_bbdata[((string)obj["ObjectType"])];
 
 						// When the mesh file exists, all eight corners are tested. Otherwise only
 						// the four corners of the point2 face are built and tested.
-						if (File.Exists("meshes/"+(string)h["ObjectType"]+".sm")) {
+						if (File.Exists("meshes/"+(string)obj["ObjectType"]+".sm")) {
 							Vector3 bp1 = new Vector3((float)(bbox.point6*scale.X/map.WorldSize)*map.Width*scale_factor,
 													  (float)(bbox.point4*scale.Y/map.WorldSize)*map.Height*scale_factor,
 													  (float)(bbox.point2*scale.Z*zdelta_factor));
@@ -115,40 +115,40 @@ namespace HeightmapEditor
 							bp7.TransformCoordinate(rot);
 							bp8.TransformCoordinate(rot);
 
-							bp1 += tmp_pos;
-							bp2 += tmp_pos;
-							bp3 += tmp_pos;
-							bp4 += tmp_pos;
-							bp5 += tmp_pos;
-							bp6 += tmp_pos;
-							bp7 += tmp_pos;
-							bp8 += tmp_pos;
+							bp1 += center;
+							bp2 += center;
+							bp3 += center;
+							bp4 += center;
+							bp5 += center;
+							bp6 += center;
+							bp7 += center;
+							bp8 += center;
 
 							// Each face is two triangles. The nested else chain stops at the first
 							// face hit, so an object is added to the list at most once.
 							if (intersect_triangle(ray_pos, ray_dir, bp4, bp3, bp2) ||
 								intersect_triangle(ray_pos, ray_dir, bp2, bp3, bp1)) {
-								list.Add(h);
+								list.Add(obj);
 							} else {
 								if (intersect_triangle(ray_pos, ray_dir, bp8, bp7, bp6) ||
 									intersect_triangle(ray_pos, ray_dir, bp6, bp7, bp5)) {
-									list.Add(h);
+									list.Add(obj);
 								} else {
 									if (intersect_triangle(ray_pos, ray_dir, bp4, bp3, bp8) ||
 										intersect_triangle(ray_pos, ray_dir, bp8, bp3, bp7)) {
-										list.Add(h);
+										list.Add(obj);
 									} else {
 										if (intersect_triangle(ray_pos, ray_dir, bp2, bp1, bp6) ||
 											intersect_triangle(ray_pos, ray_dir, bp6, bp1, bp5)) {
-											list.Add(h);
+											list.Add(obj);
 										} else {
 											if (intersect_triangle(ray_pos, ray_dir, bp4, bp2, bp6) ||
 												intersect_triangle(ray_pos, ray_dir, bp4, bp8, bp6)) {
-												list.Add(h);
+												list.Add(obj);
 											} else {
 												if (intersect_triangle(ray_pos, ray_dir, bp3, bp1, bp5) ||
 													intersect_triangle(ray_pos, ray_dir, bp3, bp7, bp5)) {
-													list.Add(h);
+													list.Add(obj);
 												}
 											}
 										}
@@ -174,29 +174,29 @@ namespace HeightmapEditor
 							bp3.TransformCoordinate(rot);
 							bp4.TransformCoordinate(rot);
 
-							bp1 += tmp_pos;
-							bp2 += tmp_pos;
-							bp3 += tmp_pos;
-							bp4 += tmp_pos;
+							bp1 += center;
+							bp2 += center;
+							bp3 += center;
+							bp4 += center;
 
 							if (intersect_triangle(ray_pos, ray_dir, bp4, bp3, bp2) ||
 								intersect_triangle(ray_pos, ray_dir, bp2, bp3, bp1)) {
-								list.Add(h);
+								list.Add(obj);
 							}
 						}
 					} else {
 						// Fallback square with a half-width of 0.15 cells (0.15*8 = 1.2 render
 						// units), lifted by object_z_offset.
-						p1 = new Vector3(tmp_pos.X - 0.15f*scale_factor, tmp_pos.Y - 0.15f*scale_factor, tmp_pos.Z + object_z_offset*zdelta_factor);
-						p2 = new Vector3(tmp_pos.X + 0.15f*scale_factor, tmp_pos.Y - 0.15f*scale_factor, tmp_pos.Z + object_z_offset*zdelta_factor);
-						p3 = new Vector3(tmp_pos.X - 0.15f*scale_factor, tmp_pos.Y + 0.15f*scale_factor, tmp_pos.Z + object_z_offset*zdelta_factor);
-						p4 = new Vector3(tmp_pos.X - 0.15f*scale_factor, tmp_pos.Y + 0.15f*scale_factor, tmp_pos.Z + object_z_offset*zdelta_factor);
-						p5 = new Vector3(tmp_pos.X + 0.15f*scale_factor, tmp_pos.Y - 0.15f*scale_factor, tmp_pos.Z + object_z_offset*zdelta_factor);
-						p6 = new Vector3(tmp_pos.X + 0.15f*scale_factor, tmp_pos.Y + 0.15f*scale_factor, tmp_pos.Z + object_z_offset*zdelta_factor);
+						p1 = new Vector3(center.X - 0.15f*scale_factor, center.Y - 0.15f*scale_factor, center.Z + object_z_offset*zdelta_factor);
+						p2 = new Vector3(center.X + 0.15f*scale_factor, center.Y - 0.15f*scale_factor, center.Z + object_z_offset*zdelta_factor);
+						p3 = new Vector3(center.X - 0.15f*scale_factor, center.Y + 0.15f*scale_factor, center.Z + object_z_offset*zdelta_factor);
+						p4 = new Vector3(center.X - 0.15f*scale_factor, center.Y + 0.15f*scale_factor, center.Z + object_z_offset*zdelta_factor);
+						p5 = new Vector3(center.X + 0.15f*scale_factor, center.Y - 0.15f*scale_factor, center.Z + object_z_offset*zdelta_factor);
+						p6 = new Vector3(center.X + 0.15f*scale_factor, center.Y + 0.15f*scale_factor, center.Z + object_z_offset*zdelta_factor);
 
 						if (intersect_triangle(ray_pos, ray_dir, p1, p2, p3) ||
 							intersect_triangle(ray_pos, ray_dir, p4, p5, p6)) {
-							list.Add(h);
+							list.Add(obj);
 						}
 					}
 				}
@@ -204,16 +204,16 @@ namespace HeightmapEditor
 				// With no hits, the previous on-screen object info is left unchanged.
 				if (list.Count > 0) {
 					String info = "";
-					foreach (Hashtable i in list) {
-						Vector3 absolute_pos = (Vector3)i["absolutePosition"];
-						Vector3 rotation = (Vector3)i["rotation"];
-						Vector3 scale = (Vector3)i["geometry.scale"];
+					foreach (Hashtable obj in list) {
+						Vector3 absolute_pos = (Vector3)obj["absolutePosition"];
+						Vector3 rotation = (Vector3)obj["rotation"];
+						Vector3 scale = (Vector3)obj["geometry.scale"];
 
-						info += ((string)i["ObjectType"])+"\r\n";
+						info += ((string)obj["ObjectType"])+"\r\n";
 						info += "Position: "+absolute_pos.X.ToString()+" / "+absolute_pos.Y.ToString()+" / "+absolute_pos.Z.ToString()+"\r\n";
 						info += "Rotation: "+rotation.X.ToString()+" / "+rotation.Y.ToString()+" / "+rotation.Z.ToString()+"\r\n";
 						info += "Scale: "+scale.X.ToString()+" / "+scale.Y.ToString()+" / "+scale.Z.ToString()+"\r\n";
-						info += "Line Number: "+i["LineNumber"].ToString()+"\r\n";
+						info += "Line Number: "+obj["LineNumber"].ToString()+"\r\n";
 						info += "\r\n";
 					}
 					osd_object_update_time = DateTime.Now;
@@ -302,20 +302,20 @@ namespace HeightmapEditor
 				}
 
 				if (list.Count > 0) {
-					Vector2 tmp = new Vector2();
+					Vector2 offset = new Vector2();
 					// Camera position in cell units, so it can be compared with cell indices.
-					Vector2 original_obj_position = new Vector2((float)position.X/scale_factor, (float)position.Y/scale_factor);
+					Vector2 camera_position = new Vector2((float)position.X/scale_factor, (float)position.Y/scale_factor);
 					float min_dist = -1;
-					foreach (Point i in list) {
-						tmp.X = i.X;
-						tmp.Y = i.Y;
-						tmp -= original_obj_position;
+					foreach (Point cell in list) {
+						offset.X = cell.X;
+						offset.Y = cell.Y;
+						offset -= camera_position;
 						// A min_dist below 0 means no candidate has been chosen yet, so the first
 						// hit is always taken.
-						if ((min_dist < 0) || (Math.Abs(tmp.Length()) < min_dist)) {
-							min_dist = Math.Abs(tmp.Length());
-							selected.X = i.X;
-							selected.Y = i.Y;
+						if ((min_dist < 0) || (Math.Abs(offset.Length()) < min_dist)) {
+							min_dist = Math.Abs(offset.Length());
+							selected.X = cell.X;
+							selected.Y = cell.Y;
 						}
 					}
 					// Among all hit cells, selected is set to the one nearest the camera.

@@ -59,93 +59,93 @@ namespace HeightmapEditor {
 
             int i;
             int j;
-			int x, y;
-			int triangle_x, triangle_y, vertex_x, vertex_y;
+			int distance_x, distance_y;
+			int vertices_x, vertices_y, quads_x, quads_y;
 
 			for (i = 0; i < map.NumTextureSegments; i++) {
 				for (j = 0; j < map.NumTextureSegments; j++) {
-					// x and y are this segment's distance in 64-unit squares from the camera's
-					// square, made positive so one set of thresholds covers both directions.
-					x = last_x_square - i;
-					if (x < 0) {
-						x *= -1;
+					// This segment's distance in 64-unit squares from the camera's square, made
+					// positive so one set of thresholds covers both directions.
+					distance_x = last_x_square - i;
+					if (distance_x < 0) {
+						distance_x *= -1;
 					}
-					y = last_y_square - j;
-					if (y < 0) {
-						y *= -1;
+					distance_y = last_y_square - j;
+					if (distance_y < 0) {
+						distance_y *= -1;
 					}
 
 					// Segments other than the last overlap their neighbour by one vertex, giving
 					// 65x65 vertices; the last segment has no neighbour and uses 64x64.
-					triangle_x = 65;
-					triangle_y = 65;
+					vertices_x = 65;
+					vertices_y = 65;
 					if (i == map.NumTextureSegments - 1) {
-						triangle_x = 64;
+						vertices_x = 64;
 					}
 					if (j == map.NumTextureSegments - 1) {
-						triangle_y = 64;
+						vertices_y = 64;
 					}
 
-					vertex_x = 0;
-					vertex_y = 0;
-					// vertex_x and vertex_y count quads per side, giving 2 * vertex_x * vertex_y
+					quads_x = 0;
+					quads_y = 0;
+					// quads_x and quads_y count quads per side, giving 2 * quads_x * quads_y
 					// triangles. Higher detail bands draw more quads. A segment beyond
 					// lod_distance_5 keeps zero and is skipped.
-					if (x <= lod_distance_1 && y <= lod_distance_1) {
-						vertex_x = 64;
-						vertex_y = 64;
+					if (distance_x <= lod_distance_1 && distance_y <= lod_distance_1) {
+						quads_x = 64;
+						quads_y = 64;
 						if (i == map.NumTextureSegments - 1) {
-							vertex_x = 63;
+							quads_x = 63;
 						}
 						if (j == map.NumTextureSegments - 1) {
-							vertex_y = 63;
+							quads_y = 63;
 						}
-					} else if (x <= lod_distance_2 && y <= lod_distance_2) {
-						vertex_x = 32;
-						vertex_y = 32;
+					} else if (distance_x <= lod_distance_2 && distance_y <= lod_distance_2) {
+						quads_x = 32;
+						quads_y = 32;
 						if (i == map.NumTextureSegments - 1) {
-							vertex_x = 21;
+							quads_x = 21;
 						}
 						if (j == map.NumTextureSegments - 1) {
-							vertex_y = 21;
+							quads_y = 21;
 						}
-					} else if (x <= lod_distance_3 && y <= lod_distance_3) {
-						vertex_x = 16;
-						vertex_y = 16;
+					} else if (distance_x <= lod_distance_3 && distance_y <= lod_distance_3) {
+						quads_x = 16;
+						quads_y = 16;
 						if (i == map.NumTextureSegments - 1) {
-							vertex_x = 9;
+							quads_x = 9;
 						}
 						if (j == map.NumTextureSegments - 1) {
-							vertex_y = 9;
+							quads_y = 9;
 						}
-					} else if (x <= lod_distance_4 && y <= lod_distance_4) {
-						vertex_x = 8;
-						vertex_y = 8;
+					} else if (distance_x <= lod_distance_4 && distance_y <= lod_distance_4) {
+						quads_x = 8;
+						quads_y = 8;
 						if (i == map.NumTextureSegments - 1) {
-							vertex_x = 7;
+							quads_x = 7;
 						}
 						if (j == map.NumTextureSegments - 1) {
-							vertex_y = 7;
+							quads_y = 7;
 						}
-					} else if (x <= lod_distance_5 && y <= lod_distance_5) {
-						vertex_x = 4;
-						vertex_y = 4;
+					} else if (distance_x <= lod_distance_5 && distance_y <= lod_distance_5) {
+						quads_x = 4;
+						quads_y = 4;
 						if (i == map.NumTextureSegments - 1) {
-							vertex_x = 3;
+							quads_x = 3;
 						}
 						if (j == map.NumTextureSegments - 1) {
-							vertex_y = 3;
+							quads_y = 3;
 						}
 					}
 
-					if (vertex_x > 0 && vertex_y > 0) {
+					if (quads_x > 0 && quads_y > 0) {
 
 						// Setup Vertex Buffer
 						rendering_device.SetStreamSource(0, terrain_vertex_buffer[i, j], 0, VertexInformation.GetFormatSize(terrain_vertex_data.Format));
 						rendering_device.VertexFormat = terrain_vertex_data.Format;
                         rendering_device.Indices = terrain_index_buffer[i, j];
 
-						if (x <= lod_distance_1 && y <= lod_distance_1) {
+						if (distance_x <= lod_distance_1 && distance_y <= lod_distance_1) {
 							rendering_device.RenderState.FillMode = terrain_fill_mode;
 						} else {
 							rendering_device.RenderState.FillMode = FillMode.Solid;
@@ -205,11 +205,11 @@ namespace HeightmapEditor {
 							// MinimumVertexIndex - Minimum vertex index for vertices used during the call. This parameter is used for calculating the size of the vertex buffer.
 							0,
 							// NumberOfVertices - specifies the maximum index value used during this call. This parameter is used for calculating the size of the vertex buffer.
-							triangle_x * triangle_y,
+							vertices_x * vertices_y,
 							// The offset in the index buffer of the starting location of the indexed primitive data to be rendered.
 							0,
 							// The number of primitives to render.
-							(vertex_x * vertex_y * 2));
+							(quads_x * quads_y * 2));
 
 					}
 				}
@@ -315,16 +315,16 @@ namespace HeightmapEditor {
 
 				rendering_device.RenderState.AlphaBlendEnable = false;
 
-                float total_ticks;
+                float elapsed_fraction;
                 int alpha;
                 float last_part;
 				// The text stays fully opaque for the first half of visible_time. The second half
 				// is measured in half-periods of 5e6 ticks per second, and alpha falls from 255
 				// toward 0. For example, with 2 s, 1.5 s elapsed gives part 1.5, fraction 0.5,
 				// alpha 127.
-				total_ticks = (DateTime.Now.Ticks - this.selector_update_time.Ticks) / (this.selector_visible_time * 1e7f);
+				elapsed_fraction = (DateTime.Now.Ticks - this.selector_update_time.Ticks) / (this.selector_visible_time * 1e7f);
 				alpha = 0;
-				if (total_ticks < 0.5f) {
+				if (elapsed_fraction < 0.5f) {
 					alpha = 255;
 				} else {
 					last_part = (DateTime.Now.Ticks - this.selector_update_time.Ticks) / (this.selector_visible_time * 5.0e6f);
@@ -335,13 +335,13 @@ namespace HeightmapEditor {
 				// The tile column runs in reverse, like the texture array. A negative column or
 				// row means the selected point has no texture tile, and the tile suffix is left
 				// out.
-				int torx = map.NumTextureSegments - 1 - map.TextureXOffset - selector_x / 64;
-				int tory = selector_y / 64 - map.TextureYOffset;
+				int tile_x = map.NumTextureSegments - 1 - map.TextureXOffset - selector_x / 64;
+				int tile_y = selector_y / 64 - map.TextureYOffset;
 				bool has_tile = false;
-				if (torx >= 0 && tory >= 0) {
+				if (tile_x >= 0 && tile_y >= 0) {
 					has_tile = true;
 				}
-				large_font_manager.DrawText(20, rendering_device.PresentationParameters.BackBufferHeight - 80, Color.FromArgb(alpha, Color.White.R, Color.White.G, Color.White.B), "Selected: " + selector_x.ToString().PadLeft(4, '0') + "x, " + selector_y.ToString().PadLeft(4, '0') + "y, " + map[selector_x, selector_y].ToString().PadLeft(4, '0') + "z" + (has_tile == false ? "" : " (tx" + torx.ToString().PadLeft(2, '0') + "x" + tory.ToString().PadLeft(2, '0') + ")"));
+				large_font_manager.DrawText(20, rendering_device.PresentationParameters.BackBufferHeight - 80, Color.FromArgb(alpha, Color.White.R, Color.White.G, Color.White.B), "Selected: " + selector_x.ToString().PadLeft(4, '0') + "x, " + selector_y.ToString().PadLeft(4, '0') + "y, " + map[selector_x, selector_y].ToString().PadLeft(4, '0') + "z" + (has_tile == false ? "" : " (tx" + tile_x.ToString().PadLeft(2, '0') + "x" + tile_y.ToString().PadLeft(2, '0') + ")"));
 			}
 
             Color OsdColor = Color.White;
@@ -369,12 +369,12 @@ namespace HeightmapEditor {
 			}
 
 			if (DateTime.Now.Ticks - this.osd_object_update_time.Ticks < this.osd_object_visible_time * 10000000) {
-                float total_ticks;
+                float elapsed_fraction;
                 int alpha;
                 float last_part;
-				total_ticks = (DateTime.Now.Ticks - this.osd_object_update_time.Ticks) / (this.osd_object_visible_time * 1e7f);
+				elapsed_fraction = (DateTime.Now.Ticks - this.osd_object_update_time.Ticks) / (this.osd_object_visible_time * 1e7f);
 				alpha = 0;
-				if (total_ticks < 0.5f) {
+				if (elapsed_fraction < 0.5f) {
 					alpha = 255;
 				} else {
 					last_part = (DateTime.Now.Ticks - this.osd_object_update_time.Ticks) / (this.osd_object_visible_time * 5.0e6f);

@@ -81,17 +81,17 @@ namespace HeightmapEditor {
 				int color;
 				// 10e6 equals 1e7 ticks per second, so this is the fraction of the visible time
 				// that has passed, from 0 to 1.
-				float percentile= ((DateTime.Now.Ticks - this.selector_update_time.Ticks) / (this.selector_visible_time * (float)10e6));
-				if (percentile < 0.5) {
+				float elapsed_fraction= ((DateTime.Now.Ticks - this.selector_update_time.Ticks) / (this.selector_visible_time * (float)10e6));
+				if (elapsed_fraction < 0.5) {
 					// 100% visible
 					color = 255;
 				} else {
 					// Using 5e6 doubles the rate: at a fraction of 0.75 this is 1.5, which % 1
 					// turns into 0.5 and gives alpha 127. Alpha falls from 255 toward 0 over the
 					// second half.
-					percentile = ((DateTime.Now.Ticks - this.selector_update_time.Ticks) / (this.selector_visible_time * (float)5e6));
-					percentile = percentile % 1;
-					color = (int)(255 - percentile*255);
+					elapsed_fraction = ((DateTime.Now.Ticks - this.selector_update_time.Ticks) / (this.selector_visible_time * (float)5e6));
+					elapsed_fraction = elapsed_fraction % 1;
+					color = (int)(255 - elapsed_fraction*255);
 				}
 				// Only alpha fades. RGB stays white.
 				color = Color.FromArgb(color,255,255,255).ToArgb();
@@ -161,7 +161,7 @@ namespace HeightmapEditor {
 				for (int j=0; j<map.NumTextureSegments; j++) {
 					if ((terrain_vertex_buffer_updates[i,j]==true) || (update_all==true)) {
 
-						terrain_vertex_data[] terrain_mesh1 = (terrain_vertex_data[])
+						terrain_vertex_data[] terrain_mesh = (terrain_vertex_data[])
 							this.terrain_vertex_buffer[i,j].Lock(0,
 							                                     0);
 
@@ -183,27 +183,27 @@ namespace HeightmapEditor {
 							for (int y=start_y; y <= end_y; y++) {
 								if (y == map.Height) break;
 
-								terrain_mesh1[index].X = x*scale_factor;
-								terrain_mesh1[index].Y = y*scale_factor;
-								terrain_mesh1[index].Z = map[x,y]*zdelta_factor;
+								terrain_mesh[index].X = x*scale_factor;
+								terrain_mesh[index].Y = y*scale_factor;
+								terrain_mesh[index].Z = map[x,y]*zdelta_factor;
 
 								if (solid_render_mode==2) {
-									terrain_mesh1[index].color = wireframe_color.ToArgb();
+									terrain_mesh[index].color = wireframe_color.ToArgb();
 								} else {
 									// set color to all white
-									terrain_mesh1[index].color = 16777215;
+									terrain_mesh[index].color = 16777215;
 								}
 
 								// U runs from Width-x, so the texture is mirrored along x. It
 								// spans NumTextureSegments units across the map, so each segment
 								// covers one full texture repeat.
-								terrain_mesh1[index].tu1 = ((float)(map.Width-x)/(float)map.Width)*map.NumTextureSegments;
-								terrain_mesh1[index].tv1 = ((float)y/(float)map.Height)*map.NumTextureSegments;
+								terrain_mesh[index].tu1 = ((float)(map.Width-x)/(float)map.Width)*map.NumTextureSegments;
+								terrain_mesh[index].tv1 = ((float)y/(float)map.Height)*map.NumTextureSegments;
 
 								// The second texture set repeats 16 times more often than the
 								// first.
-								terrain_mesh1[index].tu2 = (((float)(map.Width-x)/(float)map.Width)*map.NumTextureSegments)*16;
-								terrain_mesh1[index++].tv2 = (((float)y/(float)map.Height)*map.NumTextureSegments)*16;
+								terrain_mesh[index].tu2 = (((float)(map.Width-x)/(float)map.Width)*map.NumTextureSegments)*16;
+								terrain_mesh[index++].tv2 = (((float)y/(float)map.Height)*map.NumTextureSegments)*16;
 							}
 						}
 

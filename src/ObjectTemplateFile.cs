@@ -45,7 +45,6 @@ namespace HeightmapEditor
 		public ObjectTemplateFile(string filename)
 		{
 			this.filename = filename;
-			StringValueParser svp = new StringValueParser();
 			StreamReader reader = new StreamReader(filename);
 			string readstr;
 			string[] strarr;
@@ -61,8 +60,7 @@ namespace HeightmapEditor
 					if (strarr[0].ToLower() == "objecttemplate")
 					{
 						strarr[1] = strarr[1].Replace("  ", " ");
-						string value1 = strarr[1];
-						string[] objparam = value1.Split(" ".ToCharArray());
+						string[] objparam = strarr[1].Split(" ".ToCharArray());
 						if (objparam[0].ToLower() == "create")
 						{
 							if (htobject != null)

@@ -71,8 +71,8 @@ namespace HeightmapEditor
 						// Only one pass, so three or more spaces still leave an empty token and
 						// the value is lost.
 						strarr[1] = strarr[1].Replace("  ", " ");
-						string value1 = strarr[1];
-						string[] objparam = value1.Split(" ".ToCharArray());
+						string property = strarr[1];
+						string[] objparam = property.Split(" ".ToCharArray());
 						if (objparam[0].ToLower() == "create")
 						{
 							if (htobject != null)
@@ -87,8 +87,7 @@ namespace HeightmapEditor
 						}
 						else if (objparam[0].ToLower() == "absoluteposition")
 						{
-							string value2 = objparam[1];
-							string[] vectorvalues = value2.Split("/".ToCharArray());
+							string[] vectorvalues = objparam[1].Split("/".ToCharArray());
 							if (vectorvalues.Length < 3)
 							{
 								linenumber++;
@@ -115,8 +114,7 @@ namespace HeightmapEditor
 						}
 						else if (objparam[0].ToLower() == "rotation")
 						{
-							string value2 = objparam[1];
-							string[] vectorvalues = value2.Split("/".ToCharArray());
+							string[] vectorvalues = objparam[1].Split("/".ToCharArray());
 							if (vectorvalues.Length < 3)
 							{
 								linenumber++;
@@ -139,8 +137,7 @@ namespace HeightmapEditor
 						}
 						else if (objparam[0].ToLower() == "geometry.scale")
 						{
-							string value2 = objparam[1];
-							string[] vectorvalues = value2.Split("/".ToCharArray());
+							string[] vectorvalues = objparam[1].Split("/".ToCharArray());
 							if (vectorvalues.Length < 3)
 							{
 								linenumber++;
@@ -163,35 +160,35 @@ namespace HeightmapEditor
 						}
 						else if (objparam[0].ToLower() == "setteam")
 						{
-							int value2;
+							int team;
 							try
 							{
-								value2 = svp.ParseInt(objparam[1]);
+								team = svp.ParseInt(objparam[1]);
 							}
 							catch
 							{
-								value2 = 0;
+								team = 0;
 							}
-							htobject.Add("setTeam", value2);
+							htobject.Add("setTeam", team);
 						}
 						else if (objparam[0].ToLower() == "setosid")
 						{
-							int value2;
+							int osid;
 							try
 							{
-								value2 = svp.ParseInt(objparam[1]);
+								osid = svp.ParseInt(objparam[1]);
 							}
 							catch
 							{
-								value2 = 0;
+								osid = 0;
 							}
-							htobject.Add("setOSId", value2);
+							htobject.Add("setOSId", osid);
 						}
 						else
 						{
 							// Unknown keys keep their raw text, all of it after the key, and
 							// SaveObjectFile writes them back.
-							htobject.Add(objparam[0], value1.Substring(objparam[0].Length + 1));
+							htobject.Add(objparam[0], property.Substring(objparam[0].Length + 1));
 						}
 					}
 				}
@@ -257,8 +254,8 @@ namespace HeightmapEditor
 			{
 				if (obj_ht.Contains("ObjectType"))
 				{
-					writer.WriteLine("rem *** " + (string)obj_ht["ObjectType"] + " ***");
-					writer.WriteLine("Object.create " + (string)obj_ht["ObjectType"]);
+					writer.WriteLine("rem *** " + obj_ht["ObjectType"] + " ***");
+					writer.WriteLine("Object.create " + obj_ht["ObjectType"]);
 				}
 				if (obj_ht.Contains("absolutePosition"))
 				{
@@ -268,19 +265,19 @@ namespace HeightmapEditor
 				// Control objects never write rotation, and zero rotation is omitted.
 				if (obj_ht.Contains("rotation") && mode != ObjectMode.Control)
 				{
-					Vector3 n_pos = (Vector3)obj_ht["rotation"];
-					if (n_pos.X != 0 || n_pos.Y != 0 || n_pos.Z != 0)
+					Vector3 rotation = (Vector3)obj_ht["rotation"];
+					if (rotation.X != 0 || rotation.Y != 0 || rotation.Z != 0)
 					{
-						writer.WriteLine(String.Format(CultureInfo.InvariantCulture, "Object.rotation {0}/{1}/{2}", n_pos.X, n_pos.Y, n_pos.Z));
+						writer.WriteLine(String.Format(CultureInfo.InvariantCulture, "Object.rotation {0}/{1}/{2}", rotation.X, rotation.Y, rotation.Z));
 					}
 				}
 				// Scale is omitted for Control, Spawn and Soldier modes and when it is 1/1/1.
 				if (obj_ht.Contains("geometry.scale") && mode != ObjectMode.Control && mode != ObjectMode.Spawn && mode != ObjectMode.Soldier)
 				{
-					Vector3 n_pos = (Vector3)obj_ht["geometry.scale"];
-					if (n_pos.X != 1 || n_pos.Y != 1 || n_pos.Z != 1)
+					Vector3 scale = (Vector3)obj_ht["geometry.scale"];
+					if (scale.X != 1 || scale.Y != 1 || scale.Z != 1)
 					{
-						writer.WriteLine(String.Format(CultureInfo.InvariantCulture, "Object.geometry.scale {0}/{1}/{2}", n_pos.X, n_pos.Y, n_pos.Z));
+						writer.WriteLine(String.Format(CultureInfo.InvariantCulture, "Object.geometry.scale {0}/{1}/{2}", scale.X, scale.Y, scale.Z));
 					}
 				}
 				if (obj_ht.Contains("setTeam"))
@@ -376,44 +373,44 @@ namespace HeightmapEditor
 		public void ChangeObjectRotation(int object_id, float yaw, float pitch, float roll)
 		{
 			Hashtable object_ht = (Hashtable)objects[object_id];
-			Vector3 curr_pos = (Vector3)object_ht["rotation"];
-			curr_pos.X += yaw;
-			curr_pos.Y += pitch;
-			curr_pos.Z += roll;
-			object_ht["rotation"] = curr_pos;
+			Vector3 curr_rot = (Vector3)object_ht["rotation"];
+			curr_rot.X += yaw;
+			curr_rot.Y += pitch;
+			curr_rot.Z += roll;
+			object_ht["rotation"] = curr_rot;
 			objects[object_id] = object_ht;
 		}
 
 		public void SetObjectRotation(int object_id, float yaw, float pitch, float roll)
 		{
 			Hashtable object_ht = (Hashtable)objects[object_id];
-			Vector3 curr_pos = (Vector3)object_ht["rotation"];
-			curr_pos.X = yaw;
-			curr_pos.Y = pitch;
-			curr_pos.Z = roll;
-			object_ht["rotation"] = curr_pos;
+			Vector3 curr_rot = (Vector3)object_ht["rotation"];
+			curr_rot.X = yaw;
+			curr_rot.Y = pitch;
+			curr_rot.Z = roll;
+			object_ht["rotation"] = curr_rot;
 			objects[object_id] = object_ht;
 		}
 
 		public void ChangeObjectScale(int object_id, float delta_x, float delta_y, float delta_z)
 		{
 			Hashtable object_ht = (Hashtable)objects[object_id];
-			Vector3 curr_pos = (Vector3)object_ht["geometry.scale"];
-			curr_pos.X += delta_x;
-			curr_pos.Y += delta_y;
-			curr_pos.Z += delta_z;
-			object_ht["geometry.scale"] = curr_pos;
+			Vector3 curr_scale = (Vector3)object_ht["geometry.scale"];
+			curr_scale.X += delta_x;
+			curr_scale.Y += delta_y;
+			curr_scale.Z += delta_z;
+			object_ht["geometry.scale"] = curr_scale;
 			objects[object_id] = object_ht;
 		}
 
 		public void SetObjectScale(int object_id, float x, float y, float z)
 		{
 			Hashtable object_ht = (Hashtable)objects[object_id];
-			Vector3 curr_pos = (Vector3)object_ht["geometry.scale"];
-			curr_pos.X = x;
-			curr_pos.Y = y;
-			curr_pos.Z = z;
-			object_ht["geometry.scale"] = curr_pos;
+			Vector3 curr_scale = (Vector3)object_ht["geometry.scale"];
+			curr_scale.X = x;
+			curr_scale.Y = y;
+			curr_scale.Z = z;
+			object_ht["geometry.scale"] = curr_scale;
 			objects[object_id] = object_ht;
 		}
 	}
