@@ -29,7 +29,7 @@ namespace HeightmapEditor
 			// Out-of-range ids are ignored rather than throwing.
 			if( object_id < map.static_objects.num_objects() )
 			{
-				Hashtable obj = (Hashtable)map.static_objects[object_id];
+				Hashtable obj = map.static_objects[object_id];
 				// Only objects given a buffer slot by UpdateStaticObjectsVertexBuffer have this
 				// key. That method must have run first, or there is nothing to update.
 				if( obj.Contains("vertex_buffer") == true )
@@ -48,7 +48,7 @@ namespace HeightmapEditor
 					Vector3 vertex_offset = new Vector3(
 						(((map.WorldSize - position.X)/map.WorldSize) * map.Width) * scale_factor,
 						((position.Z/map.WorldSize) * map.Height) * scale_factor,
-						((float)(position.Y)) * zdelta_factor);
+						position.Y * zdelta_factor);
 
 					// The model is rewritten only if it still exists for this type. Because the
 					// slot size was fixed from the model's vertex count, the vertex count must not
@@ -123,7 +123,7 @@ namespace HeightmapEditor
 				Vector3 vertex_offset = new Vector3(
 					(((map.WorldSize - position.X)/map.WorldSize) * map.Width) * scale_factor,
 					((position.Z/map.WorldSize) * map.Height) * scale_factor,
-					((float)(position.Y)) * zdelta_factor);
+					position.Y * zdelta_factor);
 
 				// Objects with a model are skipped here. Their geometry lives in their own
 				// buffers.
@@ -132,7 +132,7 @@ namespace HeightmapEditor
 					if( object_bbdata.Contains( (string)obj["ObjectType"] )	== true )
 					{
 						// Generate a Bounding Box instead...
-						object_bbox bbox = (object_bbox)object_bbdata[(string)obj["ObjectType"]];
+						object_bbox bbox = object_bbdata[(string)obj["ObjectType"]];
 
 						// The box corners come from bbox fields scaled by the object scale and by
 						// the same world-to-cell ratio as the position. All four corners share one
@@ -241,7 +241,7 @@ namespace HeightmapEditor
 				Vector3 vertex_offset = new Vector3(
 					(((map.WorldSize - position.X)/map.WorldSize) * map.Width) * scale_factor,
 					((position.Z/map.WorldSize) * map.Height) * scale_factor,
-					((float)(position.Y)) * zdelta_factor);
+					position.Y * zdelta_factor);
 
 				if( object_models.Contains( (string)obj["ObjectType"] ) == true )
 				{
@@ -315,7 +315,7 @@ namespace HeightmapEditor
 				else if( object_bbdata.Contains( (string)obj["ObjectType"] )	== true )
 				{
 					// Generate a Bounding Box instead...
-					object_bbox bbox = (object_bbox)object_bbdata[(string)obj["ObjectType"]];
+					object_bbox bbox = object_bbdata[(string)obj["ObjectType"]];
 
 					Vector3 point1 = new Vector3(
 						(((bbox.point6 * scale.X)/map.WorldSize) * map.Width) * scale_factor,
@@ -414,7 +414,7 @@ namespace HeightmapEditor
 				Vector3 vertex_offset = new Vector3(
 					(((map.WorldSize - position.X)/map.WorldSize) * map.Width) * scale_factor,
 					((position.Z/map.WorldSize) * map.Height) * scale_factor,
-					((float)(position.Y)) * zdelta_factor);
+					position.Y * zdelta_factor);
 
 				// This is drawn as the same quad as the static marker, coloured blue.
 				vertex_data[vertex_data_index].SetPosition(new Vector3(vertex_offset.X-(0.15f*scale_factor),vertex_offset.Y-(0.15f*scale_factor),vertex_offset.Z+object_z_offset*zdelta_factor));
@@ -454,7 +454,7 @@ namespace HeightmapEditor
 				Vector3 vertex_offset = new Vector3(
 					(((map.WorldSize - position.X)/map.WorldSize) * map.Width) * scale_factor,
 					((position.Z/map.WorldSize) * map.Height) * scale_factor,
-					((float)(position.Y)) * zdelta_factor);
+					position.Y * zdelta_factor);
 
 				// This is drawn as the same quad as the other markers, coloured yellow.
 				vertex_data[vertex_data_index].SetPosition(new Vector3(vertex_offset.X-(0.15f*scale_factor),vertex_offset.Y-(0.15f*scale_factor),vertex_offset.Z+object_z_offset*zdelta_factor));

@@ -68,9 +68,9 @@ namespace HeightmapEditor
                     // pos.X), game Z becomes render Y, and game Y (height) becomes render Z scaled
                     // by zdelta_factor. Example: WorldSize 2048, Width 256 and pos.X 512 give
                     // (1536/2048)*256 = 192, times scale_factor.
-                    Vector3 center = new Vector3((float)(((map.WorldSize - pos.X) / map.WorldSize) * map.Width) * scale_factor,
-                        (float)((pos.Z / map.WorldSize) * map.Height) * scale_factor,
-                        (float)(pos.Y * zdelta_factor));
+                    Vector3 center = new Vector3(((map.WorldSize - pos.X) / map.WorldSize) * map.Width * scale_factor,
+                        (pos.Z / map.WorldSize) * map.Height * scale_factor,
+                        pos.Y * zdelta_factor);
 
                     // compute the object's "rotation matrix" (for object bbox rotation & intersect test)
                     Matrix rot_matrix = GenerateRotationalMatrix(rot);
@@ -79,7 +79,7 @@ namespace HeightmapEditor
                     // data. Every other object falls through to the small marker test below.
                     if (use_bbox && object_bbdata.Contains((string)obj["ObjectType"]))
                     {
-                        object_bbox bbox = (object_bbox)object_bbdata[(string)obj["ObjectType"]];
+                        object_bbox bbox = object_bbdata[(string)obj["ObjectType"]];
 
                         // do object mesh intersect test
                         if (System.IO.File.Exists("meshes/" + (string)obj["ObjectType"] + ".sm"))
@@ -237,7 +237,7 @@ namespace HeightmapEditor
                 if (intersect_candidates.Count > 0)
                 {
                     Vector2 offset = new Vector2();
-                    Vector2 camera_position = new Vector2((float)(position.X / scale_factor), (float)(position.Y / scale_factor));
+                    Vector2 camera_position = new Vector2(position.X / scale_factor, position.Y / scale_factor);
                     // x_min below 0 is the "nothing chosen yet" mark, so the first candidate is
                     // always taken. The test is strict, so on equal distances the earlier
                     // candidate is kept.
@@ -250,8 +250,8 @@ namespace HeightmapEditor
                         Vector3 pos = (Vector3)candidate["absolutePosition"];
                         // Same mirrored X and swapped Z mapping as center above, so the distance
                         // is measured in the same space as the ray test.
-                        offset = new Vector2((float)(((map.WorldSize - pos.X) / map.WorldSize) * map.Width) * scale_factor,
-                            (float)((pos.Z / map.WorldSize) * map.Height) * scale_factor);
+                        offset = new Vector2(((map.WorldSize - pos.X) / map.WorldSize) * map.Width * scale_factor,
+                            (pos.Z / map.WorldSize) * map.Height * scale_factor);
                         offset -= camera_position;
 
                         if (x_min < 0f || Math.Abs(offset.Length()) < x_min)
@@ -349,16 +349,16 @@ namespace HeightmapEditor
                     Vector3 rot = (Vector3)obj["rotation"];
                     Vector3 scale = (Vector3)obj["geometry.scale"];
 
-                    Vector3 center = new Vector3((float)(((map.WorldSize - pos.X) / map.WorldSize) * map.Width) * scale_factor,
-                        (float)((pos.Z / map.WorldSize) * map.Height) * scale_factor,
-                        (float)(pos.Y * zdelta_factor));
+                    Vector3 center = new Vector3(((map.WorldSize - pos.X) / map.WorldSize) * map.Width * scale_factor,
+                        (pos.Z / map.WorldSize) * map.Height * scale_factor,
+                        pos.Y * zdelta_factor);
 
                     // compute the object's "rotation matrix" (for object bbox rotation & intersect test)
                     Matrix rot_matrix = GenerateRotationalMatrix(rot);
 
                     if (use_bbox && object_bbdata.Contains((string)obj["ObjectType"]))
                     {
-                        object_bbox bbox = (object_bbox)object_bbdata[(string)obj["ObjectType"]];
+                        object_bbox bbox = object_bbdata[(string)obj["ObjectType"]];
 
                         // do object mesh intersect test
                         if (File.Exists("meshes/" + (string)obj["ObjectType"] + ".sm"))

@@ -66,7 +66,7 @@ namespace HeightmapEditor
 					// WorldSize - x, world Z becomes render Y, and world Y (height) is scaled by
 					// zdelta_factor. Example: WorldSize 2048, Width 256, x = 512 gives
 					// (1536/2048)*256 = 192 cells, times 8 = 1536.
-					Vector3 center = new Vector3((float)(((float)((map.WorldSize - absolute_pos.X)/map.WorldSize))*map.Width)*scale_factor, (float)((absolute_pos.Z/map.WorldSize)*map.Height)*scale_factor, ((float)absolute_pos.Y)*zdelta_factor);
+					Vector3 center = new Vector3((map.WorldSize - absolute_pos.X)/map.WorldSize*map.Width*scale_factor, absolute_pos.Z/map.WorldSize*map.Height*scale_factor, absolute_pos.Y*zdelta_factor);
 					Vector3 p1, p2, p3, p4, p5, p6;
 
 					// The box corners are rotated around the object origin before center is
@@ -259,8 +259,8 @@ namespace HeightmapEditor
 				// blocks on each side of the camera's block. Example: position.X = 1200 gives 150
 				// cells, which is block 2. With lod_distance_1 = 1 the range is 64..256 before
 				// clamping.
-				int current_pos_x = (int)Math.Floor((position.X/scale_factor)/(float)64);
-				int current_pos_y = (int)Math.Floor((position.Y/scale_factor)/(float)64);
+				int current_pos_x = (int)Math.Floor((position.X/scale_factor)/64);
+				int current_pos_y = (int)Math.Floor((position.Y/scale_factor)/64);
 				int min_x = (current_pos_x-lod_distance_1)*64;
 				int max_x = (current_pos_x+lod_distance_1+1)*64;
 				int min_y = (current_pos_y-lod_distance_1)*64;
@@ -284,12 +284,12 @@ namespace HeightmapEditor
 							// Each cell becomes a quad whose corners sit half a cell from its
 							// centre. Each corner height is the average of two neighbouring cells.
 							Vector3
-								p1 = new Vector3((float)((float)(x-0.5f)*scale_factor), (float)((float)(y-0.5)*scale_factor), ((float)map[x-1, y]+(float)map[x, y-1])/2*zdelta_factor),
-								p2 = new Vector3((float)((float)(x+0.5f)*scale_factor), (float)((float)(y-0.5)*scale_factor), ((float)map[x+1, y]+(float)map[x, y-1])/2*zdelta_factor),
-								p3 = new Vector3((float)((float)(x-0.5f)*scale_factor), (float)((float)(y+0.5)*scale_factor), ((float)map[x-1, y]+(float)map[x, y+1])/2*zdelta_factor),
-								p4 = new Vector3((float)((float)(x+0.5f)*scale_factor), (float)((float)(y+0.5)*scale_factor), ((float)map[x+1, y]+(float)map[x, y+1])/2*zdelta_factor),
-								p5 = new Vector3((float)((float)(x+0.5f)*scale_factor), (float)((float)(y-0.5f)*scale_factor), ((float)map[x+1, y]+(float)map[x, y-1])/2*zdelta_factor),
-								p6 = new Vector3((float)((float)(x-0.5f)*scale_factor), (float)((float)(y+0.5f)*scale_factor), ((float)map[x-1, y]+(float)map[x, y+1])/2*zdelta_factor);
+								p1 = new Vector3((x-0.5f)*scale_factor, (y-0.5f)*scale_factor, ((float)map[x-1, y]+(float)map[x, y-1])/2*zdelta_factor),
+								p2 = new Vector3((x+0.5f)*scale_factor, (y-0.5f)*scale_factor, ((float)map[x+1, y]+(float)map[x, y-1])/2*zdelta_factor),
+								p3 = new Vector3((x-0.5f)*scale_factor, (y+0.5f)*scale_factor, ((float)map[x-1, y]+(float)map[x, y+1])/2*zdelta_factor),
+								p4 = new Vector3((x+0.5f)*scale_factor, (y+0.5f)*scale_factor, ((float)map[x+1, y]+(float)map[x, y+1])/2*zdelta_factor),
+								p5 = new Vector3((x+0.5f)*scale_factor, (y-0.5f)*scale_factor, ((float)map[x+1, y]+(float)map[x, y-1])/2*zdelta_factor),
+								p6 = new Vector3((x-0.5f)*scale_factor, (y+0.5f)*scale_factor, ((float)map[x-1, y]+(float)map[x, y+1])/2*zdelta_factor);
 
 							// The quad is tested as two triangles. A hit on either one selects the
 							// cell.
@@ -304,7 +304,7 @@ namespace HeightmapEditor
 				if (list.Count > 0) {
 					Vector2 offset = new Vector2();
 					// Camera position in cell units, so it can be compared with cell indices.
-					Vector2 camera_position = new Vector2((float)position.X/scale_factor, (float)position.Y/scale_factor);
+					Vector2 camera_position = new Vector2(position.X/scale_factor, position.Y/scale_factor);
 					float min_dist = -1;
 					foreach (Point cell in list) {
 						offset.X = cell.X;
@@ -353,8 +353,8 @@ namespace HeightmapEditor
 				ray_pos.Y = inverse_view.M42;
 				ray_pos.Z = inverse_view.M43;
 
-				int current_pos_x = (int)Math.Floor((position.X/scale_factor)/(float)64);
-				int current_pos_y = (int)Math.Floor((position.Y/scale_factor)/(float)64);
+				int current_pos_x = (int)Math.Floor((position.X/scale_factor)/64);
+				int current_pos_y = (int)Math.Floor((position.Y/scale_factor)/64);
 				int min_x = (current_pos_x-lod_distance_1)*64;
 				int max_x = (current_pos_x+lod_distance_1+1)*64;
 				int min_y = (current_pos_y-lod_distance_1)*64;
@@ -374,12 +374,12 @@ namespace HeightmapEditor
 				for (int x = min_x; x <= max_x; x++) {
 					for (int y = min_y; y <= max_y; y++) {
 							Vector3
-								p1 = new Vector3((float)((float)(x-0.5f)*scale_factor), (float)((float)(y-0.5)*scale_factor), ((float)map[x-1, y]+(float)map[x, y-1])/2*zdelta_factor),
-								p2 = new Vector3((float)((float)(x+0.5f)*scale_factor), (float)((float)(y-0.5)*scale_factor), ((float)map[x+1, y]+(float)map[x, y-1])/2*zdelta_factor),
-								p3 = new Vector3((float)((float)(x-0.5f)*scale_factor), (float)((float)(y+0.5)*scale_factor), ((float)map[x-1, y]+(float)map[x, y+1])/2*zdelta_factor),
-								p4 = new Vector3((float)((float)(x+0.5f)*scale_factor), (float)((float)(y+0.5)*scale_factor), ((float)map[x+1, y]+(float)map[x, y+1])/2*zdelta_factor),
-								p5 = new Vector3((float)((float)(x+0.5f)*scale_factor), (float)((float)(y-0.5f)*scale_factor), ((float)map[x+1, y]+(float)map[x, y-1])/2*zdelta_factor),
-								p6 = new Vector3((float)((float)(x-0.5f)*scale_factor), (float)((float)(y+0.5f)*scale_factor), ((float)map[x-1, y]+(float)map[x, y+1])/2*zdelta_factor);
+								p1 = new Vector3((x-0.5f)*scale_factor, (y-0.5f)*scale_factor, ((float)map[x-1, y]+(float)map[x, y-1])/2*zdelta_factor),
+								p2 = new Vector3((x+0.5f)*scale_factor, (y-0.5f)*scale_factor, ((float)map[x+1, y]+(float)map[x, y-1])/2*zdelta_factor),
+								p3 = new Vector3((x-0.5f)*scale_factor, (y+0.5f)*scale_factor, ((float)map[x-1, y]+(float)map[x, y+1])/2*zdelta_factor),
+								p4 = new Vector3((x+0.5f)*scale_factor, (y+0.5f)*scale_factor, ((float)map[x+1, y]+(float)map[x, y+1])/2*zdelta_factor),
+								p5 = new Vector3((x+0.5f)*scale_factor, (y-0.5f)*scale_factor, ((float)map[x+1, y]+(float)map[x, y-1])/2*zdelta_factor),
+								p6 = new Vector3((x-0.5f)*scale_factor, (y+0.5f)*scale_factor, ((float)map[x-1, y]+(float)map[x, y+1])/2*zdelta_factor);
 
 							// Unlike pick_closest_triangle, this returns the first hit in scan
 							// order (x outer, y inner), not the nearest one.
@@ -477,7 +477,7 @@ namespace HeightmapEditor
 
 				for (int x = 0; x < map.Width; x++) {
 					for (int y = 0; y < map.Height; y++) {
-						height_average += (float)map[x, y];
+						height_average += map[x, y];
 						count += 1;
 					}
 				}

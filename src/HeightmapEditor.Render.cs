@@ -254,7 +254,7 @@ namespace HeightmapEditor {
 				for (i = 0; i < num_detailed; i++) {
                     rendering_device.SetStreamSource(0, object_vertex_buffers[i], 0, VertexInformation.GetFormatSize(CustomVertex.PositionColored.Format));
 					rendering_device.Indices = object_index_buffers[i];
-					rendering_device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, (int)object_vb_v_count[i], 0, (int)object_vb_tri_count[i]);
+					rendering_device.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, object_vb_v_count[i], 0, object_vb_tri_count[i]);
 				}
 				if (terrain_fill_mode != FillMode.WireFrame) {
                     rendering_device.RenderState.CullMode = Cull.CounterClockwise;
@@ -296,9 +296,8 @@ namespace HeightmapEditor {
                 rendering_device.RenderState.AlphaBlendEnable = false;
             }
 
-			// visible_time is in seconds and a tick is 100 ns, so one second is 1e7 ticks. With
-			// visible_time 0, nothing is shown.
-			if (DateTime.Now.Ticks - this.selector_update_time.Ticks < this.selector_visible_time * 10000000) {
+			// visible_time is in seconds. With visible_time 0, nothing is shown.
+			if (DateTime.Now.Ticks - this.selector_update_time.Ticks < this.selector_visible_time * TimeSpan.TicksPerSecond) {
                 this.UpdateSelectorVertexBuffer();
 
 				rendering_device.RenderState.AlphaBlendEnable = true;
@@ -368,7 +367,7 @@ namespace HeightmapEditor {
 				large_font_manager.DrawText(20, 30, OsdColor, mode_text);
 			}
 
-			if (DateTime.Now.Ticks - this.osd_object_update_time.Ticks < this.osd_object_visible_time * 10000000) {
+			if (DateTime.Now.Ticks - this.osd_object_update_time.Ticks < this.osd_object_visible_time * TimeSpan.TicksPerSecond) {
                 float elapsed_fraction;
                 int alpha;
                 float last_part;
@@ -486,7 +485,7 @@ namespace HeightmapEditor {
 			try {
 				map = new BF1942Map(width, height, this.game_type);
 				// A null filename creates a flat map of the given size without reading a file.
-				if (!(filename == null)) {
+				if (filename != null) {
 					if (type == FileType.BF1942) {
 						map.LoadBF1942Heightmap(filename, width, height);
 					} else if (type == FileType.Raw8Bit) {
@@ -659,12 +658,9 @@ namespace HeightmapEditor {
 
             // Combine rotations to create one quaterion
             Quaternion q = q1 * q2 * q3;
-            Matrix m;
 
             // Create new matrix using rotation matrix q
-            m = Matrix.RotationQuaternion(q);
-
-            return m;
+            return Matrix.RotationQuaternion(q);
         }
 
 	}

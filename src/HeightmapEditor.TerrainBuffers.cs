@@ -20,13 +20,13 @@ namespace HeightmapEditor {
 			int num_spawn_objects = map.num_spawn_objects();
 
 			for (int idx=0; idx < num_spawn_objects; idx++) {
-				Hashtable obj = (Hashtable)map.spawn_objects[idx];
+				Hashtable obj = map.spawn_objects[idx];
 				Vector3 pos = (Vector3)obj["absolutePosition"];
 				// World X is mirrored and scaled to heightmap cells, world Z becomes grid Y, and
 				// world Y (height) becomes render Z.
-				Vector3 new_pos = new Vector3((float)((map.WorldSize-pos.X)/map.WorldSize*map.Width)*scale_factor,
-				                              (float)(pos.Z/map.WorldSize*map.Height)*scale_factor,
-				                              (float)pos.Y*zdelta_factor);
+				Vector3 new_pos = new Vector3((map.WorldSize-pos.X)/map.WorldSize*map.Width*scale_factor,
+				                              pos.Z/map.WorldSize*map.Height*scale_factor,
+				                              pos.Y*zdelta_factor);
 
 				// Each spawn is two triangles forming a square 0.3 cells wide, raised by
 				// object_z_offset. They use the same winding as the selector and terrain quads.
@@ -74,8 +74,8 @@ namespace HeightmapEditor {
 
 		private void UpdateSelectorVertexBuffer() {
 			// The selector is written only while selector_visible_time seconds have not passed
-			// since selector_update_time. 1 s = 10,000,000 ticks.
-			if ((DateTime.Now.Ticks - this.selector_update_time.Ticks) < (this.selector_visible_time * 10000000)) {
+			// since selector_update_time.
+			if ((DateTime.Now.Ticks - this.selector_update_time.Ticks) < (this.selector_visible_time * TimeSpan.TicksPerSecond)) {
 				CustomVertex.PositionColored[] data = (CustomVertex.PositionColored[])
 					selector_vertex_buffer.Lock(0,0);
 				int color;

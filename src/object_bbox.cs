@@ -97,12 +97,12 @@ namespace HeightmapEditor
 						// For versions above 10 the box stays all zero but is still stored.
 						if (mesh_file_version <= 10)
 						{
-							bbox.point1 = (float)reader.ReadSingle();
-							bbox.point2 = (float)reader.ReadSingle();
-							bbox.point3 = (float)reader.ReadSingle();
-							bbox.point4 = (float)reader.ReadSingle();
-							bbox.point5 = (float)reader.ReadSingle();
-							bbox.point6 = (float)reader.ReadSingle();
+							bbox.point1 = reader.ReadSingle();
+							bbox.point2 = reader.ReadSingle();
+							bbox.point3 = reader.ReadSingle();
+							bbox.point4 = reader.ReadSingle();
+							bbox.point5 = reader.ReadSingle();
+							bbox.point6 = reader.ReadSingle();
 						}
 					}
 					finally
