@@ -238,10 +238,10 @@ namespace HeightmapEditor
                 {
                     Vector2 offset = new Vector2();
                     Vector2 camera_position = new Vector2(position.X / scale_factor, position.Y / scale_factor);
-                    // x_min below 0 is the "nothing chosen yet" mark, so the first candidate is
+                    // min_dist below 0 is the "nothing chosen yet" mark, so the first candidate is
                     // always taken. The test is strict, so on equal distances the earlier
                     // candidate is kept.
-                    float x_min = -1f;
+                    float min_dist = -1f;
                     int obj_match = -1;
 
                     foreach (int o in intersect_candidates)
@@ -254,9 +254,9 @@ namespace HeightmapEditor
                             (pos.Z / map.WorldSize) * map.Height * scale_factor);
                         offset -= camera_position;
 
-                        if (x_min < 0f || Math.Abs(offset.Length()) < x_min)
+                        if (min_dist < 0f || Math.Abs(offset.Length()) < min_dist)
                         {
-                            x_min = Math.Abs(offset.Length());
+                            min_dist = Math.Abs(offset.Length());
                             obj_match = o;
                         }
                     }
